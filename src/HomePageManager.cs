@@ -146,7 +146,7 @@ public class HomePageManager : GamePageManager
     {
         // Escape opens the quit prompt only when no loading screen is active and no confirm pop-up
         // is already open, so repeated presses don't stack dialogs.
-        if (Loading.current == null && Input.GetKeyDown(KeyCode.Escape) && ConfirmPopUpController.instance == null)
+        if (Loading3.Instance == null && Input.GetKeyDown(KeyCode.Escape) && ConfirmPopUpController.instance == null)
         {
             ConfirmPopUpController confirmPopUpController = ConfirmPopUpController.CreateAlert();
             confirmPopUpController.Show(ConfirmPopUpController.PopupType.Quit_Game, delegate(bool result)

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using DG.Tweening;
+using UnityEngine.SceneManagement;
 /// <summary>
 /// 礼物弹框
 /// </summary>
@@ -114,7 +115,8 @@ public class PresentPopupController : BasePopUp
         if (autoMap)
         {
             // With autoMap on, the map always loads after the reward, even when OnComplete is set.
-            Loading.Create("MapPage");
+            UnlockManager.loadingScenes = "MapPage";
+            SceneManager.LoadScene("LoadingPage");
         }
     }
 }

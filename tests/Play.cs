@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one static world, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A game started as a user starts it (the host's scenes and typed commands), with its own saved
+/// data, keeping every line it prints.
+/// </summary>
+public class Play
+{
+	public readonly List<string> log = new List<string>();
+	public readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+	public Play(string scene = "LaunchPage", string dataPath = null)
+	{
+		PlayerLoop.Reset();
+		Messenger.Cleanup();
+		BasePageManager.loadedSprite.Clear();
+		BasePageManager.sharedData.Clear();
+		UnityEngine.Random.InitState(1);
+		Application.persistentDataPath = this.dataPath = dataPath ?? this.dataPath;
+		Debug.output = log.Add;
+		Host.Start(scene);
+	}
+
+	/// <summary>Carries out typed commands, one a line.</summary>
+	public Play Do(params string[] commands)
+	{
+		foreach (string c in commands) Host.Execute(c);
+		return this;
+	}
+
+	public bool Logged(string part) { return log.Any(l => l.Contains(part)); }
+
+	public int Count(string part) { return log.Count(l => l.Contains(part)); }
+
+	public string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
+
+	public GameObject Find(string path) { return GameObject.Find("/" + path); }
+
+	public T Get<T>(string path) { return Host.Find(path).GetComponent<T>(); }
+}
