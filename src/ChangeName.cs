@@ -12,7 +12,7 @@ public class ChangeName : BasePopUp {
 		base.OnStart ();
 		// The key must match a preload entry in the inspector, already prefixed in StartPreLoad,
 		// or the lookup throws.
-		bg.sprite = loadedSprite["bg/namebg.png"];
+		bg.sprite = loadedSprite["HUGS1005/bg/namebg.png"];
 		boyName.text = UnlockManager.instance.GetBoyName();
 		girlName.text = UnlockManager.instance.GetGirlName();
 	}

@@ -62,7 +62,7 @@ public class CheckListPopup : BasePopUp
 	{
 		base.OnStart ();
 
-		bg.sprite = loadedSprite["comm/openBook.png"];
+		bg.sprite = loadedSprite["HUGS1005/comm/openBook.png"];
 	}
 
 	protected override void OnShow ()

@@ -328,10 +328,10 @@ public class Level5PageUIController : MonoBehaviour {
         StopAllCoroutines();
         for (int i = 0; i < 5; i++) 
         {
-            Destroy (btnTap[i]);        
+            Destroy (btnTap[i].gameObject);        
     
         }
-        Destroy (btnDrag);
+        Destroy (btnDrag.gameObject);
 
         Level5PageManager.Instance.viewController.win.gameObject.SetActive(true);
         Level5PageManager.Instance.quanpingParticle.Play ();

@@ -31,6 +31,7 @@ public class MapUIController : MonoBehaviour
 
     void Awake()
     {
+        btnSound.onValueChanged.AddListener(OnAudioChange);
     }
     /// <summary>
     /// 解锁新关卡

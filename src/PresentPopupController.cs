@@ -38,11 +38,11 @@ public class PresentPopupController : BasePopUp
     {
         base.OnStart();
         // loadedSprite must already hold these keys, or the dictionary lookup throws.
-        bg.sprite = loadedSprite["comm/box/bg.png"];
-        title.sprite = loadedSprite["comm/box/choose.png"];
-        box1.sprite = loadedSprite["comm/box/box1_2.png"];
-        box2.sprite = loadedSprite["comm/box/box2_2.png"];
-        box3.sprite = loadedSprite["comm/box/box3_2.png"];
+        bg.sprite = loadedSprite["HUGS1005/comm/box/bg.png"];
+        title.sprite = loadedSprite["HUGS1005/comm/box/choose.png"];
+        box1.sprite = loadedSprite["HUGS1005/comm/box/box1_2.png"];
+        box2.sprite = loadedSprite["HUGS1005/comm/box/box2_2.png"];
+        box3.sprite = loadedSprite["HUGS1005/comm/box/box3_2.png"];
     }
     protected override void OnShow()
     {
@@ -68,8 +68,8 @@ public class PresentPopupController : BasePopUp
         box3.GetComponent<Button>().interactable = false;
 
         // The opened sprite name comes from the clicked image's name, so box1 loads
-        // "comm/box/box1_1.png".
-        img.sprite = loadedSprite["comm/box/" + img.name + "_1.png"];
+        // "HUGS1005/comm/box/box1_1.png".
+        img.sprite = loadedSprite["HUGS1005/comm/box/" + img.name + "_1.png"];
         img.SetNativeSize();
 
         reward.rectTransform.anchoredPosition = img.rectTransform.anchoredPosition;

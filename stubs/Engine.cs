@@ -145,17 +145,26 @@ namespace UnityEngine
 		/// <summary>Copies the fields Unity serializes (public or [SerializeField], not [NonSerialized]).</summary>
 		internal static void CopySerialized(object from, object to, Dictionary<Object, Object> map)
 		{
-			for (Type t = from.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+			if (from is Behaviour) ((Behaviour)to).enabled = ((Behaviour)from).enabled;
+			for (Type t = from.GetType(); t != null && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 			{
-				if (t.Assembly == typeof(Object).Assembly && t.Namespace == "UnityEngine" && (t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour))) break;
+				bool engine = t.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly) continue;
-					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null && t.Namespace != null && t.Assembly != typeof(Object).Assembly) continue;
-					if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+					if (f.IsNotSerialized || f.IsInitOnly || !Serialized(f.FieldType)) continue;
+					if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}
 			}
+		}
+
+		static bool Serialized(Type t)
+		{
+			if (typeof(Delegate).IsAssignableFrom(t)) return false;
+			if (typeof(Events.UnityEventBase).IsAssignableFrom(t) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsArray) return Serialized(t.GetElementType());
+			if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serialized(t.GetGenericArguments()[0]);
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || (t.IsSerializable && t.Assembly != typeof(object).Assembly);
 		}
 
 		static object CopyValue(object v, Dictionary<Object, Object> map)
@@ -660,11 +669,7 @@ namespace UnityEngine
 			{
 				found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 					.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args);
-				if (found != null)
-				{
-					if (found.IsVirtual) found = type.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, found.GetParameters().Select(p => p.ParameterType).ToArray(), null) ?? found;
-					break;
-				}
+				if (found != null) break;
 			}
 			return messages[key] = found;
 		}

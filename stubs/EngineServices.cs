@@ -458,7 +458,11 @@ namespace UnityEngine.SceneManagement
 		static string pending;
 		static AsyncOperation pendingOp;
 
-		public static void Register(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }
+		public static void Register(string name, Action build)
+		{
+			scenes.RemoveAll(s => s.Key == name);
+			scenes.Add(new KeyValuePair<string, Action>(name, build));
+		}
 
 		public static Scene GetActiveScene() { return active; }
 

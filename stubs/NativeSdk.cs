@@ -57,6 +57,8 @@ public class PluginManager : MonoBehaviour
             string path = Path.Combine(Application.persistentDataPath, name + ".png");
             try
             {
+                // On a device this folder always exists.
+                Directory.CreateDirectory(Application.persistentDataPath);
                 using (FileStream file = File.Create(path))
                 {
                     file.Write(bytes, 0, length);

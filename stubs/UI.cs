@@ -70,7 +70,7 @@ namespace UnityEngine.Events
 			{
 				Object mapped;
 				if (c.target is Object && map != null && map.TryGetValue((Object)c.target, out mapped))
-					copy.calls.Add(new Call { target = mapped, method = c.method, args = c.args });
+					copy.calls.Add(new Call { target = mapped, method = c.method, args = c.args == null ? null : c.args.Select(x => x is Object && map.ContainsKey((Object)x) ? map[(Object)x] : x).ToArray() });
 				else
 					copy.calls.Add(c);
 			}
@@ -225,8 +225,11 @@ namespace UnityEngine.UI
 		public RectTransform content;
 		public RectTransform viewport;
 		public bool horizontal = true, vertical = true;
-		public float horizontalNormalizedPosition;
-		public float verticalNormalizedPosition;
+		float m_horizontal, m_vertical;
+
+		// The content cannot be moved past its ends, so a position is kept within 0..1.
+		public float horizontalNormalizedPosition { get { return m_horizontal; } set { m_horizontal = Mathf.Clamp01(value); } }
+		public float verticalNormalizedPosition { get { return m_vertical; } set { m_vertical = Mathf.Clamp01(value); } }
 	}
 
 	public class InputField : Selectable

@@ -17,7 +17,11 @@ public class Play
 	public readonly List<string> log = new List<string>();
 	public readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
-	public Play(string scene = "LaunchPage", string dataPath = null)
+	/// <summary>
+	/// Starts at a scene; past the launch page, as a player who came from it (its store ids) with
+	/// the run's routing values fresh.
+	/// </summary>
+	public Play(string scene = "LaunchPage", string dataPath = null, Action setup = null)
 	{
 		PlayerLoop.Reset();
 		Messenger.Cleanup();
@@ -26,6 +30,16 @@ public class Play
 		UnityEngine.Random.InitState(1);
 		Application.persistentDataPath = this.dataPath = dataPath ?? this.dataPath;
 		Debug.output = log.Add;
+		UnlockManager.full_version = "full_version";
+		UnlockManager.all_content = "all_content";
+		UnlockManager.all_level = "all_level";
+		UnlockManager.no_ads = "no_ads";
+		UnlockManager.loadingScenes = string.Empty;
+		UnlockManager.returnMap = false;
+		UnlockManager.rateUsNum = 0;
+		UnlockManager.currentLv = 1;
+		AudioListener.volume = 1;
+		if (setup != null) setup();
 		Host.Start(scene);
 	}
 
