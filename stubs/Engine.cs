@@ -292,6 +292,7 @@ namespace UnityEngine
 			}
 			Component c = (Component)Activator.CreateInstance(type);
 			c.m_gameObject = this;
+			FillSerialized(c);
 			components.Add(c);
 			if (c is MonoBehaviour && PlayerLoop.suspended == 0 && activeInHierarchy)
 			{
@@ -300,6 +301,21 @@ namespace UnityEngine
 				if (b.enabled && !b.destroyed) b.Enabled();
 			}
 			return c;
+		}
+
+		/// <summary>As Unity's serializer does, leaves no serialized event, array or list null.</summary>
+		static void FillSerialized(Component c)
+		{
+			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+				{
+					if (f.GetValue(c) != null || f.IsInitOnly) continue;
+					if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) || (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
+						f.SetValue(c, Activator.CreateInstance(f.FieldType));
+				}
+			}
 		}
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

@@ -200,10 +200,11 @@ public class Level46Tests
 		Assert.True(Locked(p, 4));
 
 		p.Do("open IapPopUp", "wait 3");
+		int unlocks = p.Count("Sound: UI/KeyUnlock");
 		PluginManager.Instance.ConfirmPurchaseForTest(UnlockManager.all_content);
 		p.Do("wait 1");
 		for (int i = 1; i <= 8; i++) Assert.False(Locked(p, i));
-		Assert.True(p.Logged("Sound: UI/KeyUnlock"));
+		Assert.True(p.Count("Sound: UI/KeyUnlock") > unlocks);
 		p.Do("click " + Second + "juice", "wait 1", "click " + Second + "list/content/item2/btn", "wait 1");
 		Assert.True(L6.STEP_1);
 		Assert.NotNull(p.Find(Second + "list/content/item2/select"));
