@@ -11,35 +11,13 @@ public class FrontTests
 {
 	const string Store = "Canvas/IapPopUp(Clone)/container/", Mini = "Canvas/MiniIapPopup(Clone)/container/";
 
-	/// <summary>
-	/// A game started at a scene as a returning player: the launch's store ids picked, this run's
-	/// routing fresh, then setup (saved progress, …) before the scene loads.
-	/// </summary>
-	static Play At(string scene, Action setup = null)
-	{
-		var p = new Play("none");
-		UnlockManager.full_version = "full_version";
-		UnlockManager.all_content = "all_content";
-		UnlockManager.all_level = "all_level";
-		UnlockManager.no_ads = "no_ads";
-		UnlockManager.loadingScenes = string.Empty;
-		UnlockManager.returnMap = false;
-		UnlockManager.rateUsNum = 0;
-		UnlockManager.currentLv = 1;
-		AudioListener.volume = 1;
-		if (setup != null) setup();
-		SceneManager.LoadScene(scene);
-		PlayerLoop.Step();
-		return p;
-	}
-
 	static MapUIController Map { get { return MapPageManager.Instance.uiController; } }
 
 	// Job 1
 	[Fact]
 	public void Launch_PicksIdsReadsStateSetsVolumeThenFadesIntoHome()
 	{
-		var p = At("LaunchPage", () =>
+		var p = new Play("LaunchPage", setup: () =>
 		{
 			UnlockManager.full_version = UnlockManager.no_ads = string.Empty;
 			UnlockManager.currentLv = 4;
@@ -66,7 +44,7 @@ public class FrontTests
 	[Fact]
 	public void Home_PlayIsEnabledAfterTheIntroAndGoesThroughLoadingToStory()
 	{
-		var p = At("HomePage");
+		var p = new Play("HomePage");
 		var play = p.Get<Button>("Canvas/Middle_Anchor/btnPlay");
 		p.Do("wait 11", "click Canvas/Middle_Anchor/btnPlay");
 		Assert.False(play.enabled);
@@ -84,7 +62,7 @@ public class FrontTests
 	[Fact]
 	public void Home_LogoRateUsAndPrivacy()
 	{
-		var p = At("HomePage");
+		var p = new Play("HomePage");
 		p.Do("wait 4", "click Canvas/Middle_Anchor/logo", "wait 0.2");
 		Transform logo = p.Find("Canvas/Middle_Anchor/logo").transform;
 		Assert.True(p.Logged("Home/breakup"));
@@ -100,7 +78,7 @@ public class FrontTests
 	[Fact]
 	public void Home_EscapeAsksToQuit_NoOnlyCloses_YesQuits()
 	{
-		var p = At("HomePage");
+		var p = new Play("HomePage");
 		p.Do("key escape", "key escape", "wait 1.5");
 		Assert.Single(p.Find("Canvas").GetComponentsInChildren<ConfirmPopUpController>());
 		Assert.NotNull(p.Find("Canvas/ConfirmPopUp(Clone)/container/txtQuit"));
@@ -116,7 +94,7 @@ public class FrontTests
 	[Fact]
 	public void Story_TypesTheJudgesLineThenLeavesForTheMapByItself()
 	{
-		var p = At("StoryPage");
+		var p = new Play("StoryPage");
 		p.Do("wait 3");
 		var text = p.Get<Text>("Canvas/Middle_Anchor/text");
 		Assert.StartsWith("All rise!", text.text);
@@ -133,7 +111,7 @@ public class FrontTests
 	[Fact]
 	public void Story_SkipGoesThroughLoadingToTheMap()
 	{
-		var p = At("StoryPage");
+		var p = new Play("StoryPage");
 		p.Do("wait 3.5", "click Canvas/Right_Top_Anchor/btnSkip", "wait 0.7");
 		Assert.Equal("LoadingPage", p.Scene);
 		Assert.Equal("MapPage", UnlockManager.loadingScenes);
@@ -145,7 +123,7 @@ public class FrontTests
 	[Fact]
 	public void Loading3_FadesInLoadsTheTargetFadesOutAndGoes()
 	{
-		var p = At("LoadingPage", () => UnlockManager.loadingScenes = "MapPage");
+		var p = new Play("LoadingPage", setup: () => UnlockManager.loadingScenes = "MapPage");
 		p.Do("wait 0.6");
 		Loading3 l = Loading3.Instance;
 		Assert.NotNull(p.Find("Canvas/Middle_Anchor/loading/logo"));
@@ -153,8 +131,10 @@ public class FrontTests
 		p.Do("wait 0.4");
 		Assert.Equal("MapPage", p.Scene);
 		Assert.True(l != null);
+		Assert.False(p.Logged("Module: comb1.0_map"));
 		p.Do("wait 1");
 		Assert.True(l == null);
+		Assert.True(p.Logged("Module: comb1.0_map"));
 	}
 
 	[Theory]
@@ -164,7 +144,7 @@ public class FrontTests
 	[InlineData("HomePage", false)]
 	public void Loading3_BackgroundFollowsTheTarget(string target, bool shown)
 	{
-		var p = At("LoadingPage", () => UnlockManager.loadingScenes = target);
+		var p = new Play("LoadingPage", setup: () => UnlockManager.loadingScenes = target);
 		p.Do("wait 0.2");
 		Image bg = Loading3.Instance.bg;
 		Assert.Equal(shown, bg.gameObject.activeSelf);
@@ -174,7 +154,7 @@ public class FrontTests
 	[Fact]
 	public void Loading2_TypesTheClosingLineAndAlwaysReturnsToTheMap()
 	{
-		var p = At("LoadingPage", () => UnlockManager.loadingScenes = "End");
+		var p = new Play("LoadingPage", setup: () => UnlockManager.loadingScenes = "End");
 		p.Do("wait 5");
 		Loading2 l = Loading2.Instance;
 		Assert.Null(p.Find("Canvas/Middle_Anchor/loading"));
@@ -191,7 +171,9 @@ public class FrontTests
 	[Fact]
 	public void Map_OpensLevelsUpToTheSavedOneAndHighlightsTheCurrent()
 	{
-		var p = At("MapPage", () => { UnlockManager.instance.SetMapLevel(3); UnlockManager.currentLv = 2; });
+		// Saved in one run, read in the next (a restart with the same saved data).
+		string saved = new Play("MapPage", setup: () => UnlockManager.instance.SetMapLevel(3)).dataPath;
+		var p = new Play("MapPage", saved, () => UnlockManager.currentLv = 2);
 		p.Do("wait 1");
 		for (int i = 0; i < 6; i++)
 		{
@@ -206,7 +188,7 @@ public class FrontTests
 	[Fact]
 	public void Map_WipeRevealsANewlyUnlockedLevel()
 	{
-		var p = At("MapPage", () => { UnlockManager.instance.SetMapLevel(3); BasePageManager.sharedData["UnlockedMap"] = 3; });
+		var p = new Play("MapPage", setup: () => { UnlockManager.instance.SetMapLevel(3); BasePageManager.sharedData["UnlockedMap"] = 3; });
 		p.Do("wait 1");
 		Assert.False(BasePageManager.sharedData.ContainsKey("UnlockedMap"));
 		Assert.Equal(1f, Map.lv[2].color.a);
@@ -222,7 +204,7 @@ public class FrontTests
 	[Fact]
 	public void Map_BuyingAllLevelsOpensAllSix()
 	{
-		var p = At("MapPage");
+		var p = new Play("MapPage");
 		p.Do("wait 1", "click Canvas/Left_Anchor/btnStore", "wait 2", "click " + Store + "btnAllLevel", "wait 0.2");
 		Assert.True(p.Logged("Purchase not completed (no billing): all_level"));
 		Assert.Equal(1f, Map.lv[5].color.a);
@@ -235,7 +217,7 @@ public class FrontTests
 	[Fact]
 	public void Map_ChoosingALevelSavesItAsCurrentAndLoadsIt()
 	{
-		var p = At("MapPage", () => UnlockManager.instance.SetMapLevel(2));
+		var p = new Play("MapPage", setup: () => UnlockManager.instance.SetMapLevel(2));
 		p.Do("wait 1", "click Canvas/Middle_Anchor/container/lv3");
 		Assert.False(p.Logged("Map/selectlevel"));
 		p.Do("click Canvas/Middle_Anchor/container/lv2", "wait 2.1");
@@ -254,7 +236,7 @@ public class FrontTests
 	[InlineData(3, true, false)]
 	public void Map_RateUsComesOnEveryThirdReturnUntilRated(int visits, bool rated, bool prompt)
 	{
-		var p = At("MapPage", () => { UnlockManager.rateUsNum = visits; if (rated) UnlockManager.instance.SaveRateused(); });
+		var p = new Play("MapPage", setup: () => { UnlockManager.rateUsNum = visits; if (rated) UnlockManager.instance.SaveRateused(); });
 		p.Do("wait 0.5");
 		Assert.Equal(prompt, p.Find("Canvas/RateUsPopUp(Clone)") != null);
 		Assert.Equal(visits + 1, UnlockManager.rateUsNum);
@@ -263,7 +245,7 @@ public class FrontTests
 	[Fact]
 	public void Map_SoundToggleMutesAndSaves()
 	{
-		var p = At("MapPage");
+		var p = new Play("MapPage");
 		var sound = p.Get<Toggle>("Canvas/Left_Top_Anchor/btnSound");
 		p.Do("wait 1", "click Canvas/Left_Top_Anchor/btnSound");
 		Assert.True(sound.isOn);
@@ -277,7 +259,7 @@ public class FrontTests
 	[Fact]
 	public void Map_ConfirmStoreAndHomeButtons()
 	{
-		var p = At("MapPage");
+		var p = new Play("MapPage");
 		p.Do("wait 1", "click Canvas/Right_Top_Anchor/btnMap", "wait 1.5");
 		Assert.NotNull(p.Find("Canvas/ConfirmPopUp(Clone)/container/txtMap"));
 		Assert.Null(p.Find("Canvas/ConfirmPopUp(Clone)/container/txtQuit"));
@@ -296,7 +278,7 @@ public class FrontTests
 	[Fact]
 	public void Store_UnpaidPurchaseOrRestoreUnlocksNothing()
 	{
-		var p = At("MapPage");
+		var p = new Play("MapPage");
 		p.Do("open IapPopUp", "wait 2", "click " + Store + "btnFullVersion", "wait 1", "click " + Store + "btnRestore", "wait 1");
 		Assert.True(p.Logged("Purchase not completed (no billing): full_version"));
 		Assert.False(UnlockManager.instance.GetUnlockFullVersion() || UnlockManager.instance.GetUnlockAllLevel() || UnlockManager.instance.GetUnlockAllContent());
@@ -307,7 +289,7 @@ public class FrontTests
 	[Fact]
 	public void Store_ConfirmedPurchaseUnlocksGreysAndRaisesTheEvents()
 	{
-		var p = At("MapPage");
+		var p = new Play("MapPage");
 		p.Do("open IapPopUp", "wait 2", "click " + Store + "btnDecoration");
 		int content = 0, level = 0;
 		Messenger.AddListener("event_unlock_content", () => content++);
@@ -329,7 +311,7 @@ public class FrontTests
 	[Fact]
 	public void Store_SmallStoreClosesAfterAnUnlock()
 	{
-		var p = At("MapPage");
+		var p = new Play("MapPage");
 		p.Do("open MiniIapPopup", "wait 2");
 		Assert.Null(p.Find(Mini + "btnDecoration"));
 		PluginManager.Instance.ConfirmPurchaseForTest("all_level");
@@ -340,7 +322,7 @@ public class FrontTests
 	[Fact]
 	public void Store_AlreadyPurchasedAlerts()
 	{
-		var p = At("MapPage", () => UnlockManager.instance.SaveUnlockAllLevel());
+		var p = new Play("MapPage", setup: () => UnlockManager.instance.SaveUnlockAllLevel());
 		p.Do("open MiniIapPopup", "wait 2", "click " + Mini + "btnAllLevel");
 		Assert.True(p.Logged("Alert: You've already purchased this item."));
 		UnlockManager.instance.SaveUnlockFullVersion();
@@ -352,7 +334,7 @@ public class FrontTests
 	[Fact]
 	public void Store_VideoWithNoAdUnlocksNothing()
 	{
-		var p = At("MapPage");
+		var p = new Play("MapPage");
 		p.Do("open MiniIapPopup", "wait 2");
 		bool unlocked = false;
 		p.Get<IapPopUp>("Canvas/MiniIapPopup(Clone)").SetVideoUnlockCallback("Level2", () => unlocked = true);
@@ -365,7 +347,7 @@ public class FrontTests
 	[Fact]
 	public void SceneLock_HoldsTheStoryUntilAllLevelsAreBought()
 	{
-		var p = At("level2");
+		var p = new Play("level2");
 		p.Do("wait 11");
 		Assert.NotNull(p.Find("Canvas/ScenLocked(Clone)"));
 		Assert.Equal(IapPopUp.IapShopType.Full_Level, p.Get<IapPopUp>("Canvas/MiniIapPopup(Clone)").shopType);
@@ -381,7 +363,7 @@ public class FrontTests
 	[Fact]
 	public void SceneLock_MapButtonReturnsToTheMap()
 	{
-		var p = At("level2");
+		var p = new Play("level2");
 		p.Do("wait 2", "click Canvas/ScenLocked(Clone)/btnMap", "wait 2");
 		Assert.Equal("MapPage", p.Scene);
 	}
@@ -390,7 +372,7 @@ public class FrontTests
 	[Fact]
 	public void RateUs_SecondPanelThenRatingSavesOpensTheStoreAndCloses()
 	{
-		var p = At("MapPage");
+		var p = new Play("MapPage");
 		p.Do("open RateUsPopUp", "wait 2", "click Canvas/RateUsPopUp(Clone)/container/contain1/btnWhy", "wait 2");
 		var rate = p.Get<RateUsPopUp>("Canvas/RateUsPopUp(Clone)");
 		Assert.Equal(Vector3.zero, rate.contain1.localScale);
@@ -405,7 +387,7 @@ public class FrontTests
 	[Fact]
 	public void RateUs_NotNowClosesWithoutRating()
 	{
-		var p = At("MapPage");
+		var p = new Play("MapPage");
 		p.Do("open RateUsPopUp", "wait 2", "click Canvas/RateUsPopUp(Clone)/container/btnNotNow", "wait 2");
 		Assert.Null(p.Find("Canvas/RateUsPopUp(Clone)"));
 		Assert.False(UnlockManager.instance.GetRateused());
@@ -415,7 +397,7 @@ public class FrontTests
 	[Fact]
 	public void ConfirmAndTipAnswerOnceAndGo()
 	{
-		var p = At("MapPage");
+		var p = new Play("MapPage");
 		var answers = new System.Collections.Generic.List<bool>();
 		ConfirmPopUpController.CreateAlert().Show(ConfirmPopUpController.PopupType.Return_Home, answers.Add);
 		p.Do("wait 1.5");
@@ -437,7 +419,7 @@ public class FrontTests
 	[Fact]
 	public void ScreenShot_HidesTheUiForTheCaptureShowsItSavesAndCloses()
 	{
-		var p = At("MapPage");
+		var p = new Play("MapPage");
 		p.Do("wait 1", "click Canvas/Right_Top_Anchor/btnCamera");
 		Assert.Null(p.Find("Canvas/Middle_Anchor"));
 		Assert.Null(p.Find("Canvas/Left_Top_Anchor"));
@@ -458,7 +440,7 @@ public class FrontTests
 	[Fact]
 	public void CheckList_TicksEachFinishedStep()
 	{
-		var p = At("MapPage");
+		var p = new Play("MapPage");
 		p.Do("wait 0.5");
 		GamePageManager.gamePageInstance.STEP_1 = GamePageManager.gamePageInstance.STEP_3 = true;
 		p.Do("open CheckList", "wait 2.5");
@@ -473,7 +455,7 @@ public class FrontTests
 	[Fact]
 	public void Present_ABoxDrawsOneRewardSavesItAndGoesToTheMap()
 	{
-		var p = At("HomePage");
+		var p = new Play("HomePage");
 		p.Do("open Present", "wait 0.5", "click Canvas/Present(Clone)/container/box2");
 		Assert.False(p.Logged("UI/button_common"));
 		p.Do("wait 2", "click Canvas/Present(Clone)/container/box2", "click Canvas/Present(Clone)/container/box1");
@@ -490,7 +472,7 @@ public class FrontTests
 	[Fact]
 	public void ChangeName_SavesBothNamesAndShowsTheButtonAgain()
 	{
-		var p = At("HomePage");
+		var p = new Play("HomePage");
 		p.Do("open ChangeName", "wait 2");
 		var names = p.Get<ChangeName>("Canvas/ChangeName(Clone)");
 		Assert.Equal("Alex", names.boyName.text);
@@ -510,7 +492,7 @@ public class FrontTests
 	[Fact]
 	public void GlobalManager_OneAcrossScenes_ResumeRemovesTheCoverWithNoAd()
 	{
-		var p = At("MapPage");
+		var p = new Play("MapPage");
 		p.Do("wait 0.5");
 		GameObject global = p.Find("[GlobalManager]");
 		p.Do("click Canvas/Left_Top_Anchor/btnHome", "wait 2");
@@ -531,7 +513,7 @@ public class FrontTests
 	[InlineData("RestartPopUp", "btnRestart", "lv5restart")]
 	public void GuideAndRestartPopUps_OpenAndClose(string name, string button, string picture)
 	{
-		var p = At("MapPage");
+		var p = new Play("MapPage");
 		p.Do("open " + name, "wait 2");
 		Assert.Equal(picture, p.Find("Canvas/" + name + "(Clone)/container/bg").GetComponent<Image>().sprite.name);
 		p.Do("click Canvas/" + name + "(Clone)/container/" + button, "wait 2");
@@ -542,7 +524,7 @@ public class FrontTests
 	[Fact]
 	public void ProgressBar_ClampsSlidesAndKeepsTheFillWidthInBounds()
 	{
-		var p = At("LoadingPage", () => UnlockManager.loadingScenes = "StoryPage");
+		var p = new Play("LoadingPage", setup: () => UnlockManager.loadingScenes = "StoryPage");
 		p.Do("wait 0.1");
 		var bar = p.Get<ProgressBar>("Canvas/Middle_Anchor/loading/ProgressBar");
 		bar.progress = 1.5f;

@@ -13,22 +13,6 @@ public class Level12Tests
 	const string Hair = "Canvas/Middle_Anchor/Hair(Clone)/container/", Bag = "Canvas/Middle_Anchor/Bag(Clone)/container/";
 	const string Band = "Canvas/Middle_Anchor/Band(Clone)/container/", Shoes = "Canvas/Middle_Anchor/Shoes(Clone)/container/";
 
-	/// <summary>A game started at a level as a player who came from the launch page (its store ids) and the map.</summary>
-	static Play At(string scene)
-	{
-		var p = new Play("none");
-		UnlockManager.full_version = "full_version";
-		UnlockManager.all_content = "all_content";
-		UnlockManager.all_level = "all_level";
-		UnlockManager.no_ads = "no_ads";
-		UnlockManager.loadingScenes = string.Empty;
-		UnlockManager.returnMap = false;
-		UnlockManager.currentLv = 1;
-		SceneManager.LoadScene(scene);
-		PlayerLoop.Step();
-		return p;
-	}
-
 	static string[] Taps(int n) { return Enumerable.Repeat(Tap, n).ToArray(); }
 
 	static string Drag(string tool, string target, float hold = 0.5f)
@@ -43,7 +27,7 @@ public class Level12Tests
 	/// <summary>Level 1 up to the tool bar: the first line, then eight taps.</summary>
 	static Play Level1Dressing()
 	{
-		Play p = At("level1").Do("wait 3");
+		Play p = new Play("level1").Do("wait 3");
 		Assert.StartsWith("I’m Chloe", p.Get<Text>("Canvas/TalkUI/talk/text").text);
 		p.Do(Taps(7));
 		Assert.Equal("M1-08", Level1PageManager.Instance.storyController.girl.state);
@@ -115,7 +99,7 @@ public class Level12Tests
 	[Fact]
 	public void Level2_UnpaidPlayerStaysBehindTheLock()
 	{
-		Play p = At("level2").Do("wait 20");
+		Play p = new Play("level2").Do("wait 20");
 		Assert.True(Shown(p, "Canvas/ScenLocked(Clone)"));
 		Assert.False(Shown(p, "Canvas/TalkUI/talk"));
 		Assert.Null(Level2PageManager.Instance.storyController.girl.state);
@@ -124,7 +108,7 @@ public class Level12Tests
 	/// <summary>Level 2 bought and played up to the shoes (Tool7) being shown.</summary>
 	static Play Level2UpToShoes()
 	{
-		Play p = At("level2").Do("wait 3", "click Canvas/MiniIapPopup(Clone)/container/btnAllLevel");
+		Play p = new Play("level2").Do("wait 3", "click Canvas/MiniIapPopup(Clone)/container/btnAllLevel");
 		PluginManager.Instance.ConfirmPurchaseForTest(UnlockManager.all_level);
 		p.Do("wait 12");
 		Assert.True(UnlockManager.instance.GetUnlockAllLevel());

@@ -13,16 +13,7 @@ public class Level35Tests
 	/// <summary>A returning player (the launch's store ids) opening a level; the scene lock is up.</summary>
 	static Play Locked(string scene)
 	{
-		var p = new Play("none");
-		UnlockManager.full_version = "full_version";
-		UnlockManager.all_content = "all_content";
-		UnlockManager.all_level = "all_level";
-		UnlockManager.no_ads = "no_ads";
-		UnlockManager.loadingScenes = string.Empty;
-		UnlockManager.currentLv = 1;
-		SceneManager.LoadScene(scene);
-		PlayerLoop.Step();
-		return p.Do("wait 2");
+		return new Play(scene).Do("wait 2");
 	}
 
 	/// <summary>The level with all levels bought in the lock's store, its story tapped through to the game.</summary>
