@@ -7,8 +7,7 @@ public static partial class Scenes
 	/// <summary>The kept [GlobalManager]; every front scene has one, and a second copy removes itself.</summary>
 	static void GlobalManager()
 	{
-		var g = new GameObject("GlobalManager").Add<MyGlobalManager>();
-		g.onAppResume = new UnityEvent();
+		new GameObject("GlobalManager").Add<MyGlobalManager>();
 	}
 
 	static void LaunchPage()

@@ -22,7 +22,7 @@ public static class Host
 		while (!PlayerLoop.quit && (line = Console.ReadLine()) != null)
 		{
 			try { Execute(line); }
-			catch (Exception e) when (e is ArgumentException || e is FormatException) { Console.WriteLine("? " + e.Message); }
+			catch (Exception e) { Console.WriteLine("? " + e.Message); }
 		}
 	}
 

@@ -72,8 +72,6 @@ public static class LevelParts
 		GameObject go = Build.Node(name, parent, x, y);
 		var drag = go.Add<UGUIDrag>();
 		drag.dragTarget = (RectTransform)Build.Image("icon", go.transform).transform;
-		drag.onBeginDrag = new UnityEvent();
-		drag.onEndDrag = new UnityEvent();
 		var tool = go.Add<CollisionTriggerTool>();
 		tool.drager = drag;
 		tool.colliders = targets;
@@ -112,17 +110,13 @@ public static class LevelParts
 		return ticks;
 	}
 
-	/// <summary>A popup root NAME holding a T with its mask, NAME/container and empty events; preload lists the popup's own sprites (paths without "HUGS1005/").</summary>
+	/// <summary>A popup root NAME holding a T with its mask and NAME/container; preload lists the popup's own sprites (paths without "HUGS1005/").</summary>
 	public static T PopUp<T>(string name, params string[] preload) where T : BasePopUp
 	{
 		GameObject root = Build.Node(name, null, 0, 0, Screen.width, Screen.height);
 		var popup = root.Add<T>();
 		popup.mask = Build.Image("mask", root.transform, 0, 0, Screen.width, Screen.height);
 		popup.container = (RectTransform)Build.Node("container", root.transform, 0, 0, Screen.width, Screen.height).transform;
-		popup.animDisables = new Graphic[0];
-		popup.onStartEvent = new UnityEvent();
-		popup.onShowEvent = new UnityEvent();
-		popup.onCloseEvent = new UnityEvent();
 		popup.preLoadTextures = Build.Sprites(preload);
 		return popup;
 	}

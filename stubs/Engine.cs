@@ -362,7 +362,8 @@ namespace UnityEngine
 			{
 				if (!(c is MonoBehaviour) || c.destroyed) continue;
 				MethodInfo m = PlayerLoop.FindMessage(c.GetType(), methodName, value == null ? 0 : 1);
-				if (m != null) m.Invoke(c, value == null ? null : new object[] { value });
+				try { if (m != null) m.Invoke(c, value == null ? null : new object[] { value }); }
+				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 			}
 		}
 
@@ -724,8 +725,7 @@ namespace UnityEngine
 			foreach (Invocation i in invokes.ToArray())
 			{
 				if (i.at > Time.time + 1e-5f || !invokes.Remove(i)) continue;
-				MethodInfo m = FindMessage(i.owner.GetType(), i.method, 0);
-				if (m != null && i.owner) m.Invoke(i.owner, null);
+				if (i.owner) Send(i.owner, i.method);
 			}
 			DG.Tweening.DOTween.ManualUpdate(Time.deltaTime, Time.unscaledDeltaTime);
 			foreach (MonoBehaviour b in behaviours.ToArray())
