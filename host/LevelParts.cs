@@ -8,10 +8,32 @@ using UnityEngine.UI;
 /// </summary>
 public static class LevelParts
 {
-	/// <summary>The corner buttons a level's UI controller moves.</summary>
-	public struct Corners
+	/// <summary>Sets a script's field by name, as the inspector does for fields every level's scripts share.</summary>
+	static void Set(object script, string field, object value)
 	{
-		public RectTransform map, photo, moregame, next;
+		script.GetType().GetField(field).SetValue(script, value);
+	}
+
+	static T Child<T>(Component parent, string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go.Add<T>();
+	}
+
+	/// <summary>A level's page LevelNPage: its manager P, with children UI, View and Story holding the controllers set on its fields, the preload list (paths without "HUGS1005/") and the particles.</summary>
+	public static void Page<P, U, V, S>(Transform canvas, out P page, out U ui, out V view, out S story, params string[] preload)
+		where P : GamePageManager where U : Component where V : Component where S : Component
+	{
+		page = new GameObject(typeof(P).Name.Replace("Manager", "")).Add<P>();
+		ui = Child<U>(page, "UI");
+		view = Child<V>(page, "View");
+		story = Child<S>(page, "Story");
+		Set(page, "uiController", ui);
+		Set(page, "viewController", view);
+		Set(page, "storyController", story);
+		page.preLoadTextures = Build.Sprites(preload);
+		Particles(canvas, page);
 	}
 
 	/// <summary>The root Canvas (Build.Canvas) with Left_Anchor at the left edge and the top anchors at the top corners.</summary>
@@ -34,18 +56,16 @@ public static class LevelParts
 		return (RectTransform)bubble.transform;
 	}
 
-	/// <summary>Left_Top_Anchor/btnMap and Right_Top_Anchor/btnPhoto (through a CommUIButtonController on the Canvas), Right_Top_Anchor/btnMoregame, and the hidden Middle_Anchor/btnNext calling onNext.</summary>
-	public static Corners CornerButtons(Transform canvas, UnityAction onNext)
+	/// <summary>Left_Top_Anchor/btnMap and Right_Top_Anchor/btnPhoto (through a CommUIButtonController on the Canvas), Right_Top_Anchor/btnMoregame, and the hidden Middle_Anchor/btnNext calling onNext, set on the UI controller's fields of those names.</summary>
+	public static void CornerButtons(Transform canvas, Component ui, UnityAction onNext)
 	{
 		var comm = canvas.gameObject.Add<CommUIButtonController>();
-		var c = new Corners();
-		c.map = (RectTransform)Build.Button("btnMap", canvas.Find("Left_Top_Anchor"), comm.OnClickMapButton, 80, 100).transform;
+		Set(ui, "btnMap", Build.Button("btnMap", canvas.Find("Left_Top_Anchor"), comm.OnClickMapButton, 80, 100).transform);
 		Button photo = Build.Button("btnPhoto", canvas.Find("Right_Top_Anchor"), null, -80, 100);
 		photo.onClick.AddPersistentListener(comm, "OnClickCamera", canvas);
-		c.photo = (RectTransform)photo.transform;
-		c.moregame = (RectTransform)Build.Image("btnMoregame", canvas.Find("Right_Top_Anchor"), -200, 100).transform;
-		c.next = (RectTransform)Build.Button("btnNext", canvas.Find("Middle_Anchor"), onNext, 400, -800).gameObject.Hidden().transform;
-		return c;
+		Set(ui, "btnPhoto", photo.transform);
+		Set(ui, "btnMoregame", Build.Image("btnMoregame", canvas.Find("Right_Top_Anchor"), -200, 100).transform);
+		Set(ui, "btnNext", Build.Button("btnNext", canvas.Find("Middle_Anchor"), onNext, 400, -800).gameObject.Hidden().transform);
 	}
 
 	/// <summary>The four particles GamePageManager plays, at Canvas/particles/NAME, set on the page.</summary>

@@ -25,16 +25,12 @@ public static partial class Scenes
 	static void Level1()
 	{
 		Transform canvas = LevelParts.Canvas();
-		var page = new GameObject("Level1Page").Add<Level1PageManager>();
-		var ui = Part<Level1PageUIController>("UI", page.transform);
-		var view = Part<Level1PageViewController>("View", page.transform);
-		var story = Part<Level1PageStoryController>("Story", page.transform);
-		page.uiController = ui;
-		page.viewController = view;
-		page.storyController = story;
-		page.preLoadTextures = Build.Sprites("bg/girlroom.jpg", "bg/popbg1.png", "makeup/hair/back.png",
+		Level1PageManager page;
+		Level1PageUIController ui;
+		Level1PageViewController view;
+		Level1PageStoryController story;
+		LevelParts.Page(canvas, out page, out ui, out view, out story, "bg/girlroom.jpg", "bg/popbg1.png", "makeup/hair/back.png",
 			"bg/bagbg.png", "makeup/bag/drawer.png", "makeup/bag/drawertop.png");
-		LevelParts.Particles(canvas, page);
 
 		// The room and the girl are world objects behind the Canvas.
 		view.bg = Build.Sprite("bg", null);
@@ -57,11 +53,7 @@ public static partial class Scenes
 		story.talkUI = LevelParts.Talk(canvas, story.OnClickSkip, out text);
 		story.btnSkip = story.talkUI;
 		story.text = text;
-		LevelParts.Corners corners = LevelParts.CornerButtons(canvas, ui.OnClickNext);
-		ui.btnMap = corners.map;
-		ui.btnPhoto = corners.photo;
-		ui.btnMoregame = corners.moregame;
-		ui.btnNext = corners.next;
+		LevelParts.CornerButtons(canvas, ui, ui.OnClickNext);
 		ui.handTip = LevelParts.HandTip(canvas.Find("HandUITipX"));
 		ui.process = LevelParts.Process(canvas);
 		view.yes = LevelParts.Ticks(canvas, 4);
@@ -97,15 +89,11 @@ public static partial class Scenes
 	static void Level2()
 	{
 		Transform canvas = LevelParts.Canvas();
-		var page = new GameObject("Level2Page").Add<Level2PageManager>();
-		var ui = Part<Level2PageUIController>("UI", page.transform);
-		var view = Part<Level2PageViewController>("View", page.transform);
-		var story = Part<Level2PageStoryController>("Story", page.transform);
-		page.uiController = ui;
-		page.viewController = view;
-		page.storyController = story;
-		page.preLoadTextures = Build.Sprites("bg/dancebg.png", "bg/girlfittingroombg.jpg");
-		LevelParts.Particles(canvas, page);
+		Level2PageManager page;
+		Level2PageUIController ui;
+		Level2PageViewController view;
+		Level2PageStoryController story;
+		LevelParts.Page(canvas, out page, out ui, out view, out story, "bg/dancebg.png", "bg/girlfittingroombg.jpg");
 
 		story.bg = Build.Sprite("dancebg", null);
 		story.girl = new GameObject("girl").Add<Animator>();
@@ -115,11 +103,7 @@ public static partial class Scenes
 		story.btnSkip = story.talkUI;
 		story.text = text;
 
-		LevelParts.Corners corners = LevelParts.CornerButtons(canvas, ui.OnClickNext);
-		ui.btnMap = corners.map;
-		ui.btnPhoto = corners.photo;
-		ui.btnMoregame = corners.moregame;
-		ui.btnNext = corners.next;
+		LevelParts.CornerButtons(canvas, ui, ui.OnClickNext);
 		ui.handTip = LevelParts.HandTip(canvas.Find("HandUITipX"));
 		ui.process = LevelParts.Process(canvas);
 		view.yes = LevelParts.Ticks(canvas, 4);

@@ -7,15 +7,11 @@ public static partial class Scenes
 	static void Level3()
 	{
 		Transform canvas = LevelParts.Canvas();
-		var page = new GameObject("Level3Page").Add<Level3PageManager>();
-		var ui = Part<Level3PageUIController>("UI", page.transform);
-		var view = Part<Level3PageViewController>("View", page.transform);
-		var story = Part<Level3PageStoryController>("Story", page.transform);
-		page.uiController = ui;
-		page.viewController = view;
-		page.storyController = story;
-		page.preLoadTextures = Build.Sprites("bg/lv3title.png", "bg/minigamebg.jpg", "comm/win.png");
-		LevelParts.Particles(canvas, page);
+		Level3PageManager page;
+		Level3PageUIController ui;
+		Level3PageViewController view;
+		Level3PageStoryController story;
+		LevelParts.Page(canvas, out page, out ui, out view, out story, "bg/lv3title.png", "bg/minigamebg.jpg", "comm/win.png");
 
 		// The room, the win picture and the two speakers are world objects behind the Canvas.
 		view.bg = Build.Sprite("bg", null);
@@ -30,11 +26,7 @@ public static partial class Scenes
 		story.arrow1 = Arrow("arrow1", story.talkUI, -300);
 		story.arrow2 = Arrow("arrow2", story.talkUI, 300);
 
-		LevelParts.Corners corners = LevelParts.CornerButtons(canvas, ui.OnClickNext);
-		ui.btnMap = corners.map;
-		ui.btnPhoto = corners.photo;
-		ui.btnMoregame = corners.moregame;
-		ui.btnNext = corners.next;
+		LevelParts.CornerButtons(canvas, ui, ui.OnClickNext);
 
 		Transform middle = canvas.Find("Middle_Anchor");
 		ui.title = Build.Image("title", middle, 0, 800, 600, 150);
@@ -60,15 +52,11 @@ public static partial class Scenes
 	static void Level5()
 	{
 		Transform canvas = LevelParts.Canvas();
-		var page = new GameObject("Level5Page").Add<Level5PageManager>();
-		var ui = Part<Level5PageUIController>("UI", page.transform);
-		var view = Part<Level5PageViewController>("View", page.transform);
-		var story = Part<Level5PageStoryController>("Story", page.transform);
-		page.uiController = ui;
-		page.viewController = view;
-		page.storyController = story;
-		page.preLoadTextures = Build.Sprites("bg/minigamebg.jpg", "comm/win.png");
-		LevelParts.Particles(canvas, page);
+		Level5PageManager page;
+		Level5PageUIController ui;
+		Level5PageViewController view;
+		Level5PageStoryController story;
+		LevelParts.Page(canvas, out page, out ui, out view, out story, "bg/minigamebg.jpg", "comm/win.png");
 
 		view.bg = Build.Sprite("bg", null);
 		view.win = Build.Sprite("win", null);
@@ -97,11 +85,7 @@ public static partial class Scenes
 		story.arrow1 = Arrow("arrow1", story.talkUI, -300);
 		story.arrow2 = Arrow("arrow2", story.talkUI, 300);
 
-		LevelParts.Corners corners = LevelParts.CornerButtons(canvas, ui.OnClickNext);
-		ui.btnMap = corners.map;
-		ui.btnPhoto = corners.photo;
-		ui.btnMoregame = corners.moregame;
-		ui.btnNext = corners.next;
+		LevelParts.CornerButtons(canvas, ui, ui.OnClickNext);
 		ui.process = LevelParts.Process(canvas);
 
 		var game = (RectTransform)Build.Node("gameLayer", canvas.Find("Middle_Anchor"), 0, 0, Screen.width, Screen.height).Hidden().transform;

@@ -19,15 +19,11 @@ public static partial class Scenes
 	static void Level4()
 	{
 		Transform canvas = LevelParts.Canvas();
-		var page = new GameObject("Level4Page").Add<Level4PageManager>();
-		var ui = Part<Level4PageUIController>("UI", page.transform);
-		var view = Part<Level4PageViewController>("View", page.transform);
-		var story = Part<Level4PageStoryController>("Story", page.transform);
-		page.uiController = ui;
-		page.viewController = view;
-		page.storyController = story;
-		page.preLoadTextures = Build.Sprites("bg/homebg.jpg", "bg/boyfittingroombg.jpg");
-		LevelParts.Particles(canvas, page);
+		Level4PageManager page;
+		Level4PageUIController ui;
+		Level4PageViewController view;
+		Level4PageStoryController story;
+		LevelParts.Page(canvas, out page, out ui, out view, out story, "bg/homebg.jpg", "bg/boyfittingroombg.jpg");
 
 		// The home and the fitting room, Chloe and Alex are world objects behind the Canvas.
 		view.bg = Build.Sprite("bg", null);
@@ -49,11 +45,7 @@ public static partial class Scenes
 		Slot(slots, "re_hair", new[] { "re_hair" });
 
 		story.text = Talk(canvas, out story.talkUI, out story.btnSkip, out story.arrow1, out story.arrow2, story.OnClickSkip);
-		LevelParts.Corners corners = LevelParts.CornerButtons(canvas, ui.OnClickNext);
-		ui.btnMap = corners.map;
-		ui.btnPhoto = corners.photo;
-		ui.btnMoregame = corners.moregame;
-		ui.btnNext = corners.next;
+		LevelParts.CornerButtons(canvas, ui, ui.OnClickNext);
 		ui.handTip = LevelParts.HandTip(canvas.Find("HandUITipX"));
 		ui.process = LevelParts.Process(canvas);
 		view.yes = LevelParts.Ticks(canvas, 5);
@@ -95,15 +87,11 @@ public static partial class Scenes
 	static void Level6()
 	{
 		Transform canvas = LevelParts.Canvas();
-		var page = new GameObject("Level6Page").Add<Level6PageManager>();
-		var ui = Part<Level6PageUIController>("UI", page.transform);
-		var view = Part<Level6PageViewController>("View", page.transform);
-		var story = Part<Level6PageStoryController>("Story", page.transform);
-		page.uiController = ui;
-		page.viewController = view;
-		page.storyController = story;
-		page.preLoadTextures = Build.Sprites("Lv6/phone/girlroom.png", "Lv6/phone/manroom.png", "Lv6/phone/line.png", "Lv6/phone/frame.png");
-		LevelParts.Particles(canvas, page);
+		Level6PageManager page;
+		Level6PageUIController ui;
+		Level6PageViewController view;
+		Level6PageStoryController story;
+		LevelParts.Page(canvas, out page, out ui, out view, out story, "Lv6/phone/girlroom.png", "Lv6/phone/manroom.png", "Lv6/phone/line.png", "Lv6/phone/frame.png");
 
 		// The phone call: the two rooms split by a line, in a frame.
 		story.phone = new GameObject("phone").transform;
@@ -135,11 +123,7 @@ public static partial class Scenes
 		story.block = Build.Image("block", canvas, 0, 0, Screen.width, Screen.height);
 		story.block.color = new Color(0, 0, 0, 0);
 
-		LevelParts.Corners corners = LevelParts.CornerButtons(canvas, ui.OnClickNext);
-		ui.btnMap = corners.map;
-		ui.btnPhoto = corners.photo;
-		ui.btnMoregame = corners.moregame;
-		ui.btnNext = corners.next;
+		LevelParts.CornerButtons(canvas, ui, ui.OnClickNext);
 		ui.handTip = LevelParts.HandTip(canvas.Find("HandUITipX"));
 		ui.process = LevelParts.Process(canvas);
 		view.yes = LevelParts.Ticks(canvas, 5);
