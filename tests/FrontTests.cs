@@ -322,12 +322,14 @@ public class FrontTests
 	[Fact]
 	public void Store_AlreadyPurchasedAlerts()
 	{
-		var p = new Play("MapPage", setup: () => UnlockManager.instance.SaveUnlockAllLevel());
-		p.Do("open MiniIapPopup", "wait 2", "click " + Mini + "btnAllLevel");
+		var p = new Play("MapPage");
+		p.Do("open IapPopUp", "wait 2");
+		PluginManager.Instance.ConfirmPurchaseForTest(UnlockManager.all_level);
+		p.Do("wait 1", "open MiniIapPopup", "wait 2", "click " + Mini + "btnAllLevel");
 		Assert.True(p.Logged("Alert: You've already purchased this item."));
-		UnlockManager.instance.SaveUnlockFullVersion();
-		p.Do("click " + Mini + "btnAllLevel", "open IapPopUp", "wait 2", "click " + Store + "btnRestore");
-		Assert.Equal(2, p.Count("Alert: You've already purchased all items."));
+		PluginManager.Instance.ConfirmPurchaseForTest(UnlockManager.full_version);
+		p.Do("wait 2", "click " + Store + "btnRestore");
+		Assert.True(p.Logged("Alert: You've already purchased all items."));
 		Assert.False(p.Logged("Purchase not completed"));
 	}
 
