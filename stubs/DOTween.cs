@@ -580,7 +580,11 @@ namespace DG.Tweening
 		{
 			string to = endValue ?? "", from = "";
 			int toLen = Plain(to, richTextEnabled).Length;
-			return new Tweener(target, duration, () => from = Plain(target.text ?? "", richTextEnabled), p =>
+			return new Tweener(target, duration, () =>
+			{
+				from = Plain(target.text ?? "", richTextEnabled);
+				if (to.Trim().Length > 0) Debug.Log("Text: " + to);
+			}, p =>
 			{
 				int n = Math.Max(0, Math.Min(toLen, (int)Math.Round(toLen * p)));
 				string s = Visible(to, n, richTextEnabled);

@@ -136,9 +136,14 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
-		public static void SetInt(string key, int value) { Values[key] = value.ToString(); Save(); }
+		public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
 
-		public static void SetString(string key, string value) { Values[key] = value; Save(); }
+		public static void SetString(string key, string value)
+		{
+			Values[key] = value;
+			Save();
+			Debug.Log("Saved: " + key + " = " + value);
+		}
 
 		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 
