@@ -1,5 +1,4 @@
 // Stands in for the Spine, Bones2D and DragonBones animation runtimes and the Particle2DUGUI effect: state only, nothing is drawn.
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Spine.Unity
@@ -22,13 +21,8 @@ namespace Bones2D
 
     public class Armature : MonoBehaviour
     {
-        // Sprite frames replaced by name.
-        public readonly Dictionary<string, (Texture2D texture, Material material, bool flag)> changedFrames =
-            new Dictionary<string, (Texture2D texture, Material material, bool flag)>();
-
         public void ChangeSpriteFrame(string name, Texture2D texture, Material material, bool flag = false)
         {
-            changedFrames[name] = (texture, material, flag);
         }
     }
 }

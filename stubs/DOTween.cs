@@ -20,11 +20,11 @@ namespace DG.Tweening
 	public enum Ease
 	{
 		Linear,
-		InSine, OutSine, InOutSine,
-		InQuad, OutQuad, InOutQuad,
-		InCubic, OutCubic, InOutCubic,
-		InQuart, OutQuart, InOutQuart,
-		InBack, OutBack, InOutBack
+		InSine, OutSine,
+		InQuad, OutQuad,
+		InOutCubic,
+		InQuart, OutQuart,
+		InBack, OutBack
 	}
 
 	public enum LoopType { Restart, Yoyo }
@@ -40,7 +40,7 @@ namespace DG.Tweening
 		internal int loops = 1;
 		internal LoopType loopType;
 		internal Ease ease;
-		internal TweenCallback onStart, onUpdate, onComplete;
+		internal TweenCallback onUpdate, onComplete;
 		internal bool active = true, playing = true, started, completed;
 		internal double elapsed;          // time since the first update, delay included
 		internal Sequence parent;         // set when the tween is nested in a sequence
@@ -70,7 +70,6 @@ namespace DG.Tweening
 				{
 					started = true;
 					Startup();
-					DOTween.Call(onStart);
 					if (!active) return true;
 				}
 				bool complete = loops >= 0 && t >= (double)duration * loops - Eps;
@@ -210,23 +209,13 @@ namespace DG.Tweening
 			{
 				case Ease.InSine: return (float)(1 - Math.Cos(x * Math.PI / 2));
 				case Ease.OutSine: return (float)Math.Sin(x * Math.PI / 2);
-				case Ease.InOutSine: return (float)(-0.5 * (Math.Cos(Math.PI * x) - 1));
 				case Ease.InQuad: return (float)(x * x);
 				case Ease.OutQuad: return (float)(-x * (x - 2));
-				case Ease.InOutQuad: return (float)(x < 0.5 ? 2 * x * x : -0.5 * ((2 * x - 1) * (2 * x - 3) - 1));
-				case Ease.InCubic: return (float)(x * x * x);
-				case Ease.OutCubic: return (float)(Math.Pow(x - 1, 3) + 1);
 				case Ease.InOutCubic: return (float)(x < 0.5 ? 4 * x * x * x : 0.5 * (Math.Pow(2 * x - 2, 3) + 2));
 				case Ease.InQuart: return (float)Math.Pow(x, 4);
 				case Ease.OutQuart: return (float)(1 - Math.Pow(x - 1, 4));
-				case Ease.InOutQuart: return (float)(x < 0.5 ? 8 * Math.Pow(x, 4) : -0.5 * (Math.Pow(2 * x - 2, 4) - 2));
 				case Ease.InBack: return (float)(x * x * ((S + 1) * x - S));
 				case Ease.OutBack: x -= 1; return (float)(x * x * ((S + 1) * x + S) + 1);
-				case Ease.InOutBack:
-					double s = S * 1.525, y = 2 * x;
-					if (y < 1) return (float)(0.5 * (y * y * ((s + 1) * y - s)));
-					y -= 2;
-					return (float)(0.5 * (y * y * ((s + 1) * y + s) + 2));
 				default: return (float)x;
 			}
 		}
@@ -307,7 +296,7 @@ namespace DG.Tweening
 
 		// Advances every playing tween by the scaled frame time; the player loop calls it once a
 		// frame. Tweens created meanwhile (in callbacks) wait for the next frame.
-		public static void ManualUpdate(float deltaTime, float unscaledDeltaTime)
+		public static void ManualUpdate(float deltaTime)
 		{
 			updating = true;
 			int count = tweens.Count;
@@ -352,12 +341,6 @@ namespace DG.Tweening
 		public static T SetDelay<T>(this T t, float delay) where T : Tween
 		{
 			if (t != null) t.delay = delay;
-			return t;
-		}
-
-		public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-		{
-			if (t != null) t.onStart = action;
 			return t;
 		}
 

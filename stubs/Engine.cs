@@ -33,8 +33,6 @@ namespace UnityEngine
 
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-		public int GetInstanceID() { return base.GetHashCode(); }
-
 		public static void Destroy(Object obj, float t = 0f)
 		{
 			if ((object)obj == null) return;
@@ -60,34 +58,6 @@ namespace UnityEngine
 		}
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
-
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Clone(original, parent);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			T t = (T)Clone(original, null);
-			GameObject go = t is Component ? ((Component)(Object)t).gameObject : t as GameObject;
-			go.transform.position = position;
-			go.transform.rotation = rotation;
-			return t;
-		}
-
-		public static Object Instantiate(Object original) { return Clone(original, null); }
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			foreach (GameObject root in GameObject.roots.ToArray())
-			{
-				foreach (Component c in root.GetComponentsInChildren<Component>(false))
-					if (c is T) return (T)(Object)c;
-			}
-			return null;
-		}
 
 		static Object Clone(Object original, Transform parent)
 		{
@@ -124,7 +94,6 @@ namespace UnityEngine
 		{
 			GameObject go = new GameObject(src.name, src.transform is RectTransform ? new Type[] { typeof(RectTransform) } : new Type[0]);
 			go.tag = src.tag;
-			go.layer = src.layer;
 			go.m_activeSelf = src.m_activeSelf;
 			map[src] = go;
 			map[src.transform] = go.transform;
@@ -142,7 +111,7 @@ namespace UnityEngine
 			return go;
 		}
 
-		/// <summary>Copies the fields Unity serializes (public or [SerializeField], not [NonSerialized]).</summary>
+		/// <summary>Copies the fields Unity serializes (public, not [NonSerialized]).</summary>
 		internal static void CopySerialized(object from, object to, Dictionary<Object, Object> map)
 		{
 			if (from is Behaviour) ((Behaviour)to).enabled = ((Behaviour)from).enabled;
@@ -152,7 +121,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsNotSerialized || f.IsInitOnly || !Serialized(f.FieldType)) continue;
-					if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (!engine && !f.IsPublic) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}
 			}
@@ -197,9 +166,6 @@ namespace UnityEngine
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public class SerializeField : Attribute { }
-
 	public class GameObject : Object
 	{
 		internal static readonly List<GameObject> roots = new List<GameObject>();
@@ -209,9 +175,6 @@ namespace UnityEngine
 		Transform m_transform;
 
 		public string tag = "Untagged";
-		public int layer;
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name, params Type[] components)
 		{
@@ -225,8 +188,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_transform; } }
-
-		public GameObject gameObject { get { return this; } }
 
 		public bool activeSelf { get { return m_activeSelf; } }
 
@@ -354,8 +315,6 @@ namespace UnityEngine
 				Collect(child.gameObject, list, includeInactive);
 		}
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
-
 		public void SendMessage(string methodName, object value = null)
 		{
 			foreach (Component c in components.ToArray())
@@ -395,8 +354,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
 		internal override void OnDestroyImmediate()
 		{
 			var was = ActiveBehaviours();
@@ -428,19 +385,11 @@ namespace UnityEngine
 
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-
-		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-
-		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-
-		public bool CompareTag(string tag) { return m_gameObject.tag == tag; }
 
 		public void SendMessage(string methodName, object value = null) { m_gameObject.SendMessage(methodName, value); }
 
@@ -527,20 +476,9 @@ namespace UnityEngine
 			return co;
 		}
 
-		public Coroutine StartCoroutine(string methodName)
-		{
-			MethodInfo m = PlayerLoop.FindMessage(GetType(), methodName, 0);
-			return StartCoroutine((IEnumerator)m.Invoke(this, null));
-		}
-
 		public void StopCoroutine(Coroutine routine)
 		{
 			if (routine != null) { routine.finished = true; coroutines.Remove(routine); }
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in coroutines.ToArray()) if (c.root == routine) StopCoroutine(c);
 		}
 
 		public void StopAllCoroutines()
@@ -552,8 +490,6 @@ namespace UnityEngine
 		{
 			PlayerLoop.invokes.Add(new PlayerLoop.Invocation { owner = this, method = methodName, at = Time.time + time });
 		}
-
-		public void CancelInvoke() { PlayerLoop.invokes.RemoveAll(i => i.owner == this); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}
@@ -581,13 +517,11 @@ namespace UnityEngine
 		internal Action onDone;
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
 	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		readonly MonoBehaviour owner;
-		internal readonly IEnumerator root;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool finished;
 		Func<bool> waitUntil;
@@ -597,7 +531,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			this.owner = owner;
-			root = routine;
 			stack.Push(routine);
 		}
 
@@ -727,7 +660,7 @@ namespace UnityEngine
 				if (i.at > Time.time + 1e-5f || !invokes.Remove(i)) continue;
 				if (i.owner) Send(i.owner, i.method);
 			}
-			DG.Tweening.DOTween.ManualUpdate(Time.deltaTime, Time.unscaledDeltaTime);
+			DG.Tweening.DOTween.ManualUpdate(Time.deltaTime);
 			foreach (MonoBehaviour b in behaviours.ToArray())
 			{
 				if (Live(b) && b.started) Send(b, "LateUpdate");

@@ -10,24 +10,20 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
 
 		internal static void Advance(float dt)
 		{
 			frameCount++;
-			unscaledDeltaTime = dt;
 			deltaTime = dt * timeScale;
-			unscaledTime += dt;
 			time += deltaTime;
 		}
 
 		internal static void Reset()
 		{
-			time = unscaledTime = deltaTime = unscaledDeltaTime = 0;
+			time = deltaTime = 0;
 			frameCount = 0;
 			timeScale = 1f;
 		}
@@ -40,7 +36,6 @@ namespace UnityEngine
 		static readonly HashSet<int> buttons = new HashSet<int>();
 		public static Vector3 acceleration;
 		public static bool multiTouchEnabled = true;
-		public static Vector3 mousePosition;
 
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return buttons.Contains(button); }
@@ -90,7 +85,6 @@ namespace UnityEngine
 		public static Action<string> output = Console.WriteLine;
 
 		public static void Log(object message) { output(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { output("Warning: " + message); }
 		public static void LogError(object message) { output("Error: " + message); }
 		public static void LogException(Exception e) { output("Exception: " + e); }
 	}
@@ -134,8 +128,6 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out v) ? v : defaultValue;
 		}
 
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
 		public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
 
 		public static void SetString(string key, string value)
@@ -144,8 +136,6 @@ namespace UnityEngine
 			Save();
 			Debug.Log("Saved: " + key + " = " + value);
 		}
-
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 
 		public static void Save()
 		{
@@ -164,12 +154,8 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Func<GameObject>> builders = new Dictionary<string, Func<GameObject>>();
 		static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
-		static readonly Dictionary<string, string[]> sheets = new Dictionary<string, string[]>();
 
 		public static void Register(string path, Func<GameObject> build) { builders[path] = build; prefabs.Remove(path); }
-
-		/// <summary>Names the sprites cut from a sheet, for LoadAll.</summary>
-		public static void RegisterSheet(string path, params string[] names) { sheets[path] = names; }
 
 		static GameObject Prefab(string path)
 		{
@@ -208,10 +194,7 @@ namespace UnityEngine
 
 		public static T[] LoadAll<T>(string path) where T : Object
 		{
-			string[] names;
-			if (!sheets.TryGetValue(path, out names)) return new T[0];
-			var tex = new Texture2D(4 * names.Length, 4) { name = Path.GetFileNameWithoutExtension(path) };
-			return names.Select((n, i) => (T)(Object)new Sprite(tex, new Rect(4 * i, 0, 4, 4)) { name = n }).ToArray();
+			return new T[0];
 		}
 
 		public static ResourceRequest LoadAsync<T>(string path) where T : Object
@@ -298,12 +281,7 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Color color = Color.white;
-		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-
-		public void SetTexture(string name, Texture value) { textures[name] = value; }
-
-		public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
+		public void SetTexture(string name, Texture value) { }
 	}
 
 	/// <summary>Reads a file:// URL or a path; a missing file sets error and gives the placeholder texture.</summary>
@@ -324,7 +302,6 @@ namespace UnityEngine
 		}
 
 		public byte[] bytes { get { return data ?? new byte[0]; } }
-		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
 
 		public Texture2D texture
 		{
@@ -382,8 +359,6 @@ namespace UnityEngine
 			if (isPlaying && clip != null) Debug.Log("Sound stopped: " + clip.name);
 			isPlaying = false;
 		}
-
-		public void Pause() { isPlaying = false; }
 	}
 
 	public static class AudioListener
@@ -395,8 +370,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material material = new Material();
-		public int sortingOrder;
 	}
 
 	public class SpriteRenderer : Renderer
@@ -412,9 +385,6 @@ namespace UnityEngine
 
 		public void Play(string stateName) { state = stateName; }
 
-		public void Play(string stateName, int layer, float normalizedTime = 0f) { state = stateName; }
-
-		public void SetTrigger(string name) { state = name; }
 	}
 
 	public class ParticleSystem : Component
@@ -422,8 +392,6 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 
 		public void Play() { isPlaying = true; }
-
-		public void Stop() { isPlaying = false; }
 	}
 
 	/// <summary>Device-only Java bridge; never reached on this platform.</summary>
@@ -453,8 +421,6 @@ namespace UnityEngine.SceneManagement
 		public GameObject[] GetRootGameObjects() { return GameObject.roots.Where(g => !g.destroyed).ToArray(); }
 	}
 
-	public enum LoadSceneMode { Single, Additive }
-
 	/// <summary>Scenes the host registers by name and build index; a load replaces every root object not kept.</summary>
 	public static class SceneManager
 	{
@@ -472,8 +438,6 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetActiveScene() { return active; }
 
 		public static void LoadScene(string sceneName) { pending = sceneName; pendingOp = null; }
-
-		public static void LoadScene(int buildIndex) { LoadScene(scenes[buildIndex].Key); }
 
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{

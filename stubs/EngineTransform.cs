@@ -25,20 +25,11 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return children[index]; }
 
-		public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.children.IndexOf(this); }
-
 		public void SetAsLastSibling()
 		{
 			if (m_parent == null) return;
 			m_parent.children.Remove(this);
 			m_parent.children.Add(this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			if (m_parent == null) return;
-			m_parent.children.Remove(this);
-			m_parent.children.Insert(0, this);
 		}
 
 		public void SetParent(Transform parent) { SetParent(parent, true); }
@@ -81,12 +72,6 @@ namespace UnityEngine
 			set { eulerAngles = value.eulerAngles; }
 		}
 
-		public Quaternion localRotation
-		{
-			get { return Quaternion.Euler(localEulerAngles); }
-			set { localEulerAngles = value.eulerAngles; }
-		}
-
 		public Vector3 position
 		{
 			get { return m_parent == null ? localPosition : m_parent.TransformPoint(localPosition); }
@@ -121,14 +106,6 @@ namespace UnityEngine
 				t = next;
 			}
 			return t;
-		}
-
-		public Transform FindChild(string path) { return Find(path); }
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.m_parent) if (t == parent) return true;
-			return false;
 		}
 
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }

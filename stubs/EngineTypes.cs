@@ -16,8 +16,6 @@ namespace UnityEngine
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 
 		public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { return a + (b - a) * t; }
-		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
@@ -43,14 +41,11 @@ namespace UnityEngine
 
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
-		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * t; }
-		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
@@ -71,10 +66,7 @@ namespace UnityEngine
 	{
 		public Vector3 eulerAngles;
 
-		public static Quaternion identity { get { return new Quaternion(); } }
-
 		public static Quaternion Euler(Vector3 euler) { return new Quaternion { eulerAngles = euler }; }
-		public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
 	}
 
 	public struct Color
@@ -87,11 +79,6 @@ namespace UnityEngine
 		public static Color black { get { return new Color(0, 0, 0, 1); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
 		public static Color clear { get { return new Color(0, 0, 0, 0); } }
-
-		public static Color Lerp(Color a, Color b, float t)
-		{
-			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-		}
 
 		public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
 		public static bool operator !=(Color x, Color y) { return !(x == y); }
@@ -115,19 +102,15 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float Deg2Rad = (float)(Math.PI / 180.0);
-		public const float PI = (float)Math.PI;
 
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
-		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
-		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float Abs(float v) { return Math.Abs(v); }
 		public static float Sin(float v) { return (float)Math.Sin(v); }
 		public static float Cos(float v) { return (float)Math.Cos(v); }
 		public static float Min(float a, float b) { return Math.Min(a, b); }
 		public static float Max(float a, float b) { return Math.Max(a, b); }
 		public static int RoundToInt(float v) { return (int)Math.Round(v); }
-		public static int FloorToInt(float v) { return (int)Math.Floor(v); }
 	}
 
 	public static class Random
@@ -138,42 +121,31 @@ namespace UnityEngine
 		public static void InitState(int seed) { rng = new System.Random(seed); }
 
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
-		public static float value { get { return (float)rng.NextDouble(); } }
 	}
 
-	public enum KeyCode { None, Escape }
+	public enum KeyCode { Escape }
 
-	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer, WindowsEditor, OSXEditor }
+	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
 
 	public enum TextureWrapMode { Repeat, Clamp }
 
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Point, Bilinear }
 
 	public enum SpriteMeshType { FullRect, Tight }
 
-	public enum TextureFormat { RGB24, ARGB32, RGBA32 }
+	public enum TextureFormat { RGB24 }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
 	[AttributeUsage(AttributeTargets.Field)]
-	public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+	public class SpaceAttribute : Attribute { public SpaceAttribute() { } }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public class HideInInspector : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public class DisallowMultipleComponent : Attribute { }
 }
 
 namespace UnityEngine.Serialization

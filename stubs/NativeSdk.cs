@@ -1,4 +1,4 @@
-// Stands in for the maker's native SDK (ads, billing, share, rate, permission, analytics): no ads, no billing.
+// Stands in for the maker's native SDK (ads, billing, share, rate, permission, analytics): no ad is ever available, billing answers unpaid, and only a test's own call confirms a purchase.
 using System;
 using System.Collections;
 using System.IO;
