@@ -77,10 +77,10 @@ public static class Build
 		return canvas.transform;
 	}
 
-	/// <summary>A preload entry for a page or popup (a Resources sprite unless told otherwise).</summary>
-	public static BasePageManager.Asset Asset(string path, BasePageManager.AssetType type = BasePageManager.AssetType.Sprite, BasePageManager.AssetPath folder = BasePageManager.AssetPath.Resources)
+	/// <summary>A preload entry for a page or popup: a Resources sprite.</summary>
+	public static BasePageManager.Asset Asset(string path)
 	{
-		return new BasePageManager.Asset { path = path, type = type, folder = folder, pivot = Vector2.one * 0.5f };
+		return new BasePageManager.Asset { path = path, type = BasePageManager.AssetType.Sprite, pivot = Vector2.one * 0.5f };
 	}
 
 	/// <summary>Preload entries for many Resources sprites.</summary>

@@ -360,9 +360,9 @@ public static partial class Prefabs
 		p.paticle = Build.Particle("paticle", p.container);
 		p.datas = new[]
 		{
-			new PresentPopupController.Data { lv = "1", id = "present_dress", img = "dress" },
-			new PresentPopupController.Data { lv = "1", id = "present_shoes", img = "shoes" },
-			new PresentPopupController.Data { lv = "2", id = "present_bag", img = "bag" },
+			new PresentPopupController.Data { lv = "6", id = "Level6_list0_btn2", img = "Level6_list0_btn2" },
+			new PresentPopupController.Data { lv = "6", id = "Level6_list1_btn2", img = "Level6_list1_btn2" },
+			new PresentPopupController.Data { lv = "6", id = "Level6_list2_btn2", img = "Level6_list2_btn2" },
 		};
 		return p.gameObject;
 	}

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -29,12 +28,7 @@ public static class Host
 	/// <summary>Registers every scene and prefab and loads the named scene.</summary>
 	public static void Start(string scene)
 	{
-		Application.streamingAssetsPath = System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-		foreach (string name in sceneNames)
-		{
-			Action build;
-			SceneManager.Register(name, Scenes.builders.TryGetValue(name, out build) ? build : () => { });
-		}
+		foreach (string name in sceneNames) SceneManager.Register(name, Scenes.builders[name]);
 		Prefabs.Register();
 		SceneManager.LoadScene(scene);
 		PlayerLoop.Step();
@@ -55,6 +49,9 @@ public static class Host
 				break;
 			case "drag":
 				Drag(Find(w[1]), Find(w[2]), w.Length > 3 ? Number(w, 3) : 0.5f);
+				break;
+			case "type":
+				Type(Find(w[1]), line.Trim().Substring(w[0].Length).TrimStart().Substring(w[1].Length).TrimStart());
 				break;
 			case "key":
 				if (w.Length < 2 || w[1] != "escape") throw new ArgumentException("only 'key escape' is known");
@@ -98,39 +95,62 @@ public static class Host
 		return go;
 	}
 
+	/// <summary>The object the pointer reaches: none where its picture lets taps through (raycastTarget off).</summary>
+	static GameObject Hit(GameObject go)
+	{
+		var graphic = go.GetComponent<Graphic>();
+		return graphic == null || graphic.raycastTarget ? go : null;
+	}
+
+	/// <summary>Sends an event to the object's active and enabled handlers, as Unity's event system does.</summary>
+	static void Send<T>(GameObject go, Action<T> call)
+	{
+		if (go == null) return;
+		foreach (T h in go.GetComponents<T>())
+			if (((Behaviour)(object)h).isActiveAndEnabled) call(h);
+	}
+
 	/// <summary>A tap: the pointer goes down (Input) and the click reaches the object's handlers.</summary>
 	public static void Click(GameObject go)
 	{
 		Input.PressMouseButton(0);
 		var data = new PointerEventData { position = go.transform.position };
-		foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+		Send<IPointerClickHandler>(Hit(go), h => h.OnPointerClick(data));
 		PlayerLoop.Step();
 	}
 
-	/// <summary>Drags an object onto a target over a quarter second, holds it there, and lets go.</summary>
+	/// <summary>Drags an object (from where its dragged picture is) onto a target over a quarter second, holds it there, and lets go.</summary>
 	public static void Drag(GameObject go, GameObject target, float hold)
 	{
-		Vector3 from = go.transform.position, to = target.transform.position;
-		var data = new PointerEventData { position = from, pressPosition = from, pointerDrag = go };
-		foreach (IBeginDragHandler h in go.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
+		var drag = go.GetComponent<UGUIDrag>();
+		Vector3 from = drag != null ? drag.dragTarget.position : go.transform.position, to = target.transform.position;
+		var data = new PointerEventData { position = from };
+		go = Hit(go);
+		Send<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
 		PlayerLoop.Step();
 		int frames = 15;
 		for (int i = 1; i <= frames; i++)
 		{
-			Vector2 p = Vector3.Lerp(from, to, (float)i / frames);
-			data.delta = p - data.position;
-			data.position = p;
-			foreach (IDragHandler h in go.GetComponents<IDragHandler>()) h.OnDrag(data);
+			data.position = Vector3.Lerp(from, to, (float)i / frames);
+			Send<IDragHandler>(go, h => h.OnDrag(data));
 			PlayerLoop.Step();
 		}
 		int held = Mathf.RoundToInt(hold / PlayerLoop.step);
 		for (int i = 0; i < held; i++)
 		{
-			data.delta = Vector2.zero;
-			foreach (IDragHandler h in go.GetComponents<IDragHandler>()) h.OnDrag(data);
+			Send<IDragHandler>(go, h => h.OnDrag(data));
 			PlayerLoop.Step();
 		}
-		foreach (IEndDragHandler h in go.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
+		Send<IEndDragHandler>(go, h => h.OnEndDrag(data));
+		PlayerLoop.Step();
+	}
+
+	/// <summary>Types into an input field as the keyboard does: its text becomes the given one.</summary>
+	public static void Type(GameObject go, string text)
+	{
+		var field = go.GetComponent<InputField>();
+		if (field == null) throw new ArgumentException("no input field at " + go.name);
+		if (field.IsInteractable()) field.text = text;
 		PlayerLoop.Step();
 	}
 
@@ -157,6 +177,10 @@ public static class Host
 		if (button != null && !button.IsInteractable()) sb.Append(" (disabled)");
 		var toggle = t.GetComponent<Toggle>();
 		if (toggle != null) sb.Append(toggle.isOn ? " (on)" : " (off)");
+		var input = t.GetComponent<InputField>();
+		if (input != null) sb.Append(" input \"").Append(input.text).Append('"');
+		var scroll = t.GetComponent<ScrollRect>();
+		if (scroll != null) sb.Append(" (scroll ").Append((scroll.vertical ? scroll.verticalNormalizedPosition : scroll.horizontalNormalizedPosition).ToString("0.##", CultureInfo.InvariantCulture)).Append(')');
 		if (t.localScale == Vector3.zero) sb.Append(" (scale 0)");
 		sb.AppendLine();
 		foreach (Transform c in t) Print(c, depth + 1, sb);

@@ -77,13 +77,7 @@ public static partial class Scenes
 		ui.arm1.SetParent(story.boyDance.transform, false);
 
 		// Only the skip button on the bubble skips, so hiding it keeps a two-part line whole.
-		Text text;
-		story.talkUI = LevelParts.Talk(canvas, null, out text);
-		story.text = text;
-		story.btnSkip = Build.Button("btnSkip", story.talkUI, story.OnClickSkip, 0, 0).transform;
-		((RectTransform)story.btnSkip).sizeDelta = story.talkUI.sizeDelta;
-		story.arrow1 = Arrow("arrow1", story.talkUI, -300);
-		story.arrow2 = Arrow("arrow2", story.talkUI, 300);
+		story.text = Talk(canvas, out story.talkUI, out story.btnSkip, out story.arrow1, out story.arrow2, story.OnClickSkip);
 
 		LevelParts.CornerButtons(canvas, ui, ui.OnClickNext);
 		ui.process = LevelParts.Process(canvas);

@@ -188,17 +188,20 @@ public static partial class Scenes
 		string[] types = { "juice", "cup", "decration" };
 		for (int t = 0; t < types.Length; t++)
 			Build.Button(types[t], second, null, 0, 750 - 110 * t).onClick.AddPersistentListener(view, "OnRefreshButton", t);
-		ScrollRect list = Build.Node("list", second, 0, -50, 150, 1000).Add<ScrollRect>();
-		list.viewport = (RectTransform)list.transform;
+		// The list and its content hang from their top edges: the content at y 0 shows the top.
+		var viewport = (RectTransform)Build.Node("list", second, 0, 450, 150, 1000).transform;
+		viewport.pivot = new Vector2(0.5f, 1);
+		ScrollRect list = viewport.gameObject.Add<ScrollRect>();
+		list.viewport = viewport;
 		list.horizontal = false;
-		var content = (RectTransform)Build.Node("content", list.transform, 0, 0, 150, 1600).transform;
+		var content = (RectTransform)Build.Node("content", viewport, 0, 0, 150, 1600).transform;
+		content.pivot = viewport.pivot;
 		list.content = content;
-		list.verticalNormalizedPosition = 1;
 		ui.content = content;
 		view.makeupButton = new Button[8];
 		for (int i = 1; i <= 8; i++)
 		{
-			Transform item = Build.Node("item" + i, content, 0, 700 - 200 * (i - 1), 150, 200).transform;
+			Transform item = Build.Node("item" + i, content, 0, -100 - 200 * (i - 1), 150, 200).transform;
 			Button b = Build.Button("btn", item, null, 0, 0);
 			b.onClick.AddPersistentListener(view, "ChangeShin", i);
 			Build.Image("select", item, 0, 0, 150, 200).gameObject.Hidden();

@@ -8,19 +8,19 @@ using UnityEngine;
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
-    static AudioManager s_Instance;
+    static AudioManager m_instance;
 
     public static AudioManager Instance
     {
         get
         {
-            if (s_Instance == null)
+            if (m_instance == null)
             {
                 GameObject go = new GameObject("AudioManager");
                 DontDestroyOnLoad(go);
-                s_Instance = go.AddComponent<AudioManager>();
+                m_instance = go.AddComponent<AudioManager>();
             }
-            return s_Instance;
+            return m_instance;
         }
     }
 

@@ -31,6 +31,7 @@ public class MapUIController : MonoBehaviour
 
     void Awake()
     {
+        btnSound.isOn = PlayerPrefs.GetInt("audio", 1) == 0;
         btnSound.onValueChanged.AddListener(OnAudioChange);
     }
     /// <summary>

@@ -6,32 +6,32 @@ using System.Collections.Generic;
 /// </summary>
 public static class Messenger
 {
-    static Dictionary<string, Action> s_Events = new Dictionary<string, Action>();
+    static Dictionary<string, Action> m_events = new Dictionary<string, Action>();
 
     public static void AddListener(string eventName, Action handler)
     {
         Action current;
-        s_Events.TryGetValue(eventName, out current);
-        s_Events[eventName] = current + handler;
+        m_events.TryGetValue(eventName, out current);
+        m_events[eventName] = current + handler;
     }
 
     public static void RemoveListener(string eventName, Action handler)
     {
         Action current;
-        if (!s_Events.TryGetValue(eventName, out current))
+        if (!m_events.TryGetValue(eventName, out current))
             return;
 
         current -= handler;
         if (current == null)
-            s_Events.Remove(eventName);
+            m_events.Remove(eventName);
         else
-            s_Events[eventName] = current;
+            m_events[eventName] = current;
     }
 
     public static void DispatchEvent(string eventName)
     {
         Action current;
-        if (s_Events.TryGetValue(eventName, out current) && current != null)
+        if (m_events.TryGetValue(eventName, out current) && current != null)
             current();
     }
 
@@ -40,6 +40,6 @@ public static class Messenger
     /// </summary>
     public static void Cleanup()
     {
-        s_Events.Clear();
+        m_events.Clear();
     }
 }

@@ -43,7 +43,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     /// Allows or stops dragging apart from enabled; stopping ends the drag in progress and leaves
     /// the target where it is.
     /// </summary>
-    internal bool canDrag
+    public bool canDrag
     {
         get { return m_CanDrag; }
         set

@@ -44,15 +44,15 @@ public class UnlockManager
     const string KEY_SCENE = "unlock_scene_";
     const string KEY_COMPLETE_COUNT = "level_complete_count";
 
-    static UnlockManager s_Instance;
+    static UnlockManager m_instance;
 
     public static UnlockManager instance
     {
         get
         {
-            if (s_Instance == null)
-                s_Instance = new UnlockManager();
-            return s_Instance;
+            if (m_instance == null)
+                m_instance = new UnlockManager();
+            return m_instance;
         }
     }
 

@@ -41,13 +41,6 @@ namespace UnityEngine.Events
 			calls.Add(d.Target is Object && !d.Method.IsStatic ? new Call { target = d.Target, method = d.Method, action = d } : new Call { action = d });
 		}
 
-		internal void Remove(Delegate d)
-		{
-			calls.RemoveAll(c => c.action != null && c.action.Equals(d));
-		}
-
-		public void RemoveAllListeners() { calls.Clear(); }
-
 		protected void InvokeCalls(object[] eventArgs)
 		{
 			foreach (Call c in calls.ToArray())
@@ -82,7 +75,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { Add(call); }
-		public void RemoveListener(UnityAction call) { Remove(call); }
 		public void Invoke() { InvokeCalls(new object[0]); }
 	}
 
@@ -90,27 +82,19 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 		public void Invoke(T0 arg0) { InvokeCalls(new object[] { arg0 }); }
 	}
 }
 
 namespace UnityEngine.EventSystems
 {
-	public class BaseEventData { }
-
-	public class PointerEventData : BaseEventData
+	public class PointerEventData
 	{
 		public Vector2 position;
-		public Vector2 delta;
-		public Vector2 pressPosition;
-		public GameObject pointerDrag;
 	}
 
 	public interface IEventSystemHandler { }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -126,7 +110,6 @@ namespace UnityEngine.UI
 	{
 		public Color color = Color.white;
 		public bool raycastTarget = true;
-		public Material material;
 
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 
@@ -137,12 +120,7 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-
 		public Sprite sprite;
-		public Type type;
-		public float fillAmount = 1f;
-		public bool preserveAspect;
 
 		public override void SetNativeSize()
 		{
@@ -163,7 +141,6 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		public string text = "";
-		public int fontSize = 14;
 	}
 
 	public class Selectable : UIBehaviour
@@ -225,11 +202,38 @@ namespace UnityEngine.UI
 		public RectTransform content;
 		public RectTransform viewport;
 		public bool horizontal = true, vertical = true;
-		float m_horizontal, m_vertical;
 
-		// The content cannot be moved past its ends, so a position is kept within 0..1.
-		public float horizontalNormalizedPosition { get { return m_horizontal; } set { m_horizontal = Mathf.Clamp01(value); } }
-		public float verticalNormalizedPosition { get { return m_vertical; } set { m_vertical = Mathf.Clamp01(value); } }
+		// Where content stands within viewport: 0 at its left or bottom end, 1 at its right or top
+		// end. The content cannot be moved past its ends, so a new position is kept within 0..1.
+		public float horizontalNormalizedPosition { get { return Position(0); } set { Move(0, value); } }
+		public float verticalNormalizedPosition { get { return Position(1); } set { Move(1, value); } }
+
+		float Position(int axis)
+		{
+			float below, hidden;
+			Measure(axis, out below, out hidden);
+			return hidden > 0 ? below / hidden : 0;
+		}
+
+		void Move(int axis, float value)
+		{
+			float below, hidden;
+			Measure(axis, out below, out hidden);
+			float by = below - Mathf.Clamp01(value) * hidden;
+			content.anchoredPosition += axis == 0 ? new Vector2(by, 0) : new Vector2(0, by);
+		}
+
+		// How far the content reaches past the viewport's lower end, and how much of it the
+		// viewport cannot show, in the viewport's space.
+		void Measure(int axis, out float below, out float hidden)
+		{
+			var corners = new Vector3[4];
+			content.GetWorldCorners(corners);
+			Vector3 min = viewport.InverseTransformPoint(corners[0]), max = viewport.InverseTransformPoint(corners[2]);
+			Rect view = viewport.rect;
+			below = axis == 0 ? view.xMin - min.x : view.yMin - min.y;
+			hidden = axis == 0 ? max.x - min.x - view.width : max.y - min.y - view.height;
+		}
 	}
 
 	public class InputField : Selectable
@@ -240,7 +244,5 @@ namespace UnityEngine.UI
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1f;
-		public bool interactable = true;
-		public bool blocksRaycasts = true;
 	}
 }

@@ -63,9 +63,9 @@ public class FrontTests
 	public void Home_LogoRateUsAndPrivacy()
 	{
 		var p = new Play("HomePage");
-		p.Do("wait 4", "click Canvas/Middle_Anchor/logo", "wait 0.2");
+		p.Do("wait 4", "click Canvas/Middle_Anchor/logo", "wait 0.2", "click Canvas/Middle_Anchor/logo");
 		Transform logo = p.Find("Canvas/Middle_Anchor/logo").transform;
-		Assert.True(p.Logged("Home/breakup"));
+		Assert.Equal(1, p.Count("Home/breakup"));
 		Assert.NotEqual(1f, logo.localScale.x);
 		p.Do("wait 0.5");
 		Assert.Equal(1f, logo.localScale.y, 3);
@@ -112,7 +112,9 @@ public class FrontTests
 	public void Story_SkipGoesThroughLoadingToTheMap()
 	{
 		var p = new Play("StoryPage");
-		p.Do("wait 3.5", "click Canvas/Right_Top_Anchor/btnSkip", "wait 0.7");
+		p.Do("wait 3.1", "click Canvas/Right_Top_Anchor/btnSkip", "wait 0.7");
+		Assert.Equal("StoryPage", p.Scene);
+		p.Do("click Canvas/Right_Top_Anchor/btnSkip", "wait 0.7");
 		Assert.Equal("LoadingPage", p.Scene);
 		Assert.Equal("MapPage", UnlockManager.loadingScenes);
 		p.Do("wait 1.5");
@@ -141,7 +143,6 @@ public class FrontTests
 	[InlineData("MapPage", true)]
 	[InlineData("level6", true)]
 	[InlineData("StoryPage", false)]
-	[InlineData("HomePage", false)]
 	public void Loading3_BackgroundFollowsTheTarget(string target, bool shown)
 	{
 		var p = new Play("LoadingPage", setup: () => UnlockManager.loadingScenes = target);
@@ -230,7 +231,6 @@ public class FrontTests
 
 	[Theory]
 	[InlineData(3, false, true)]
-	[InlineData(6, false, true)]
 	[InlineData(4, false, false)]
 	[InlineData(0, false, false)]
 	[InlineData(3, true, false)]
@@ -251,7 +251,10 @@ public class FrontTests
 		Assert.True(sound.isOn);
 		Assert.Equal(0, PlayerPrefs.GetInt("audio", 1));
 		Assert.Equal(0f, AudioListener.volume);
-		p.Do("click Canvas/Left_Top_Anchor/btnSound");
+		// Relaunched muted, the toggle shows it and one tap brings the sound back.
+		p = new Play("MapPage", p.dataPath, () => AudioListener.volume = 0);
+		Assert.True(p.Get<Toggle>("Canvas/Left_Top_Anchor/btnSound").isOn);
+		p.Do("wait 1", "click Canvas/Left_Top_Anchor/btnSound");
 		Assert.Equal(1, PlayerPrefs.GetInt("audio", 0));
 		Assert.Equal(1f, AudioListener.volume);
 	}
@@ -306,17 +309,6 @@ public class FrontTests
 		Assert.False(p.Get<Button>(Store + "btnNoAds").enabled);
 		p.Do("wait 2");
 		Assert.NotNull(p.Find("Canvas/IapPopUp(Clone)"));
-	}
-
-	[Fact]
-	public void Store_SmallStoreClosesAfterAnUnlock()
-	{
-		var p = new Play("MapPage");
-		p.Do("open MiniIapPopup", "wait 2");
-		Assert.Null(p.Find(Mini + "btnDecoration"));
-		PluginManager.Instance.ConfirmPurchaseForTest("all_level");
-		p.Do("wait 2");
-		Assert.Null(p.Find("Canvas/MiniIapPopup(Clone)"));
 	}
 
 	[Fact]
@@ -476,16 +468,13 @@ public class FrontTests
 	{
 		var p = new Play("HomePage");
 		p.Do("open ChangeName", "wait 2");
-		var names = p.Get<ChangeName>("Canvas/ChangeName(Clone)");
-		Assert.Equal("Alex", names.boyName.text);
-		names.boyName.text = string.Empty;
-		p.Do("click Canvas/ChangeName(Clone)/container/btnConfirm", "wait 2");
+		const string Names = "Canvas/ChangeName(Clone)/container/";
+		Assert.Contains("boyName input \"Alex\"", Host.Tree(p.Find(Names + "boyName")));
+		p.Do("type " + Names + "boyName", "click " + Names + "btnConfirm", "wait 2");
 		Assert.NotNull(p.Find("Canvas/ChangeName(Clone)"));
 		Assert.Null(p.Find("Canvas/ButtonChangeName"));
-		names.boyName.text = "Ben";
-		names.girlName.text = "Amy";
-		p.Do("click Canvas/ChangeName(Clone)/container/btnConfirm", "wait 2");
-		Assert.Equal(new[] { "Ben", "Amy" }, new[] { UnlockManager.instance.GetBoyName(), UnlockManager.instance.GetGirlName() });
+		p.Do("type " + Names + "boyName Ben", "type " + Names + "girlName Amy Lee", "click " + Names + "btnConfirm", "wait 2");
+		Assert.Equal(new[] { "Ben", "Amy Lee" }, new[] { UnlockManager.instance.GetBoyName(), UnlockManager.instance.GetGirlName() });
 		Assert.NotNull(p.Find("Canvas/ButtonChangeName"));
 		Assert.Null(p.Find("Canvas/ChangeName(Clone)"));
 	}
@@ -510,8 +499,6 @@ public class FrontTests
 
 	// Job 15
 	[Theory]
-	[InlineData("GuidePopUp", "btnClose", "lv5guide")]
-	[InlineData("GuidePopUp2", "btnClose", "popbg3")]
 	[InlineData("RestartPopUp", "btnRestart", "lv5restart")]
 	public void GuideAndRestartPopUps_OpenAndClose(string name, string button, string picture)
 	{

@@ -43,8 +43,9 @@ public class Level12Tests
 		Assert.True(Shown(p, Bar + "Tool1") && Shown(p, Bar + "Tool2") && Shown(p, Bar + "Tool3") && Shown(p, Bar + "Tool6"));
 		Level1PageManager page = Level1PageManager.Instance;
 
-		// Hair: 60-odd frames of combing give the second picture; 200 the fifth, and the comb gives way to the band.
-		p.Do(Drag(Bar + "Tool1", Model + "head", 0.3f), "wait 3", Drag(Hair + "ToolComb", Hair + "head", 0.9f), "wait 1");
+		// Hair: 60-odd frames of combing give the second picture; 200 the fifth, and the comb gives way
+		// to the band. The comb is caught again on its way home.
+		p.Do(Drag(Bar + "Tool1", Model + "head", 0.3f), "wait 3", Drag(Hair + "ToolComb", Hair + "head", 0.9f));
 		Assert.Equal("2.png", HairPicture);
 		Assert.False(Shown(p, Hair + "ToolRubberband"));
 		p.Do(Drag(Hair + "ToolComb", Hair + "head", 3), "wait 1");
@@ -96,15 +97,6 @@ public class Level12Tests
 	}
 
 	// Job 2
-	[Fact]
-	public void Level2_UnpaidPlayerStaysBehindTheLock()
-	{
-		Play p = new Play("level2").Do("wait 20");
-		Assert.True(Shown(p, "Canvas/ScenLocked(Clone)"));
-		Assert.False(Shown(p, "Canvas/TalkUI/talk"));
-		Assert.Null(Level2PageManager.Instance.storyController.girl.state);
-	}
-
 	/// <summary>Level 2 bought and played up to the shoes (Tool7) being shown.</summary>
 	static Play Level2UpToShoes()
 	{

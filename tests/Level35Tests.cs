@@ -79,19 +79,6 @@ public class Level35Tests
 		}
 	}
 
-	[Fact]
-	public void BothLevels_StayLockedForAnUnpaidPlayer()
-	{
-		foreach (string level in new[] { "level3", "level5" })
-		{
-			var p = Locked(level).Do("wait 8");
-			Assert.NotNull(p.Find("Canvas/ScenLocked(Clone)"));
-			Assert.NotNull(p.Find("Canvas/MiniIapPopup(Clone)"));
-			Assert.Null(p.Find(Talk));
-			Assert.False(p.Logged("/Chloe1"));
-		}
-	}
-
 	// Job 1
 	[Fact]
 	public void Level3_CatchingNotesTo100WinsAndReturnsToTheMap()

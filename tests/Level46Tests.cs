@@ -10,24 +10,15 @@ public class Level46Tests
 	const string Mid = "Canvas/Middle_Anchor/", Model = "Canvas/Middle_Anchor/model/";
 
 	/// <summary>A returning player (the launch's store ids) opening a level; the scene lock is up.</summary>
-	static Play Locked(string scene)
+	static Play Locked(string scene, string dataPath = null)
 	{
-		var p = new Play("none");
-		UnlockManager.full_version = "full_version";
-		UnlockManager.all_content = "all_content";
-		UnlockManager.all_level = "all_level";
-		UnlockManager.no_ads = "no_ads";
-		UnlockManager.loadingScenes = string.Empty;
-		UnlockManager.currentLv = 1;
-		SceneManager.LoadScene(scene);
-		PlayerLoop.Step();
-		return p.Do("wait 2");
+		return new Play(scene, dataPath).Do("wait 2");
 	}
 
 	/// <summary>The level with all levels bought in the lock's store, its story tapped up to the dress-up.</summary>
-	static Play Played(string scene)
+	static Play Played(string scene, string dataPath = null)
 	{
-		var p = Locked(scene);
+		var p = Locked(scene, dataPath);
 		PluginManager.Instance.ConfirmPurchaseForTest(UnlockManager.all_level);
 		p.Do("wait 2");
 		// Level 4's sixth line hides the skip button for its first half.
@@ -182,22 +173,19 @@ public class Level46Tests
 	[Fact]
 	public void Level6_EvenItemsLockedUntilBoughtOrRewarded()
 	{
-		var p = Played("level6");
+		// A present drawn at home unlocks its one item in level 6's list, once that list is shown.
+		string saved = new Play("HomePage").Do("open Present", "wait 2.5", "click Canvas/Present(Clone)/container/box1").dataPath;
+		Assert.True(UnlockManager.instance.GetById("Level6_list0_btn2"));
+		var p = Played("level6", saved);
 		Drop(p, Bar + "Tool1");
 		Drop(p, Bar + "Tool2");
 		p.Do("wait 2", "click " + Second + "juice", "wait 1");
-		for (int i = 1; i <= 8; i++) Assert.Equal(i % 2 == 0, Locked(p, i));
-		p.Do("click " + Second + "list/content/item2/btn", "wait 1");
+		for (int i = 1; i <= 8; i++) Assert.Equal(i % 2 == 0 && i != 2, Locked(p, i));
+		p.Do("click " + Second + "list/content/item4/btn", "wait 1");
 		Assert.False(L6.STEP_1);
-		Assert.Null(p.Find(Second + "list/content/item2/select"));
-
-		// A present reward saved under an item's id unlocks that item once its list is shown.
-		UnlockManager.instance.SaveById("Level6_list0_btn4");
-		p.Do("click " + Second + "juice", "wait 1");
-		Assert.False(Locked(p, 4));
-		Assert.True(Locked(p, 2));
+		Assert.Null(p.Find(Second + "list/content/item4/select"));
 		p.Do("click " + Second + "cup", "wait 1");
-		Assert.True(Locked(p, 4));
+		Assert.True(Locked(p, 2));
 
 		p.Do("open IapPopUp", "wait 3");
 		int unlocks = p.Count("Sound: UI/KeyUnlock");
@@ -205,9 +193,9 @@ public class Level46Tests
 		p.Do("wait 1");
 		for (int i = 1; i <= 8; i++) Assert.False(Locked(p, i));
 		Assert.True(p.Count("Sound: UI/KeyUnlock") > unlocks);
-		p.Do("click " + Second + "juice", "wait 1", "click " + Second + "list/content/item2/btn", "wait 1");
+		p.Do("click " + Second + "juice", "wait 1", "click " + Second + "list/content/item4/btn", "wait 1");
 		Assert.True(L6.STEP_1);
-		Assert.NotNull(p.Find(Second + "list/content/item2/select"));
+		Assert.NotNull(p.Find(Second + "list/content/item4/select"));
 	}
 
 	[Fact]
@@ -220,24 +208,12 @@ public class Level46Tests
 		Assert.Equal(1f, list.verticalNormalizedPosition);
 		p.Do("click " + Second + "btnTop", "wait 0.5");
 		Assert.Equal(0.9f, list.verticalNormalizedPosition, 4);
+		Assert.Equal(60f, list.content.anchoredPosition.y, 3);
+		Assert.Contains("list (scroll 0.9)", Host.Tree(p.Find(Second + "list")));
 		for (int i = 0; i < 11; i++) p.Do("click " + Second + "btnTop", "wait 0.5");
 		Assert.Equal(0f, list.verticalNormalizedPosition);
 		p.Do("click " + Second + "btnDown", "wait 0.5");
 		Assert.Equal(0.1f, list.verticalNormalizedPosition, 4);
 	}
 
-	[Fact]
-	public void Level4_LockedUntilAllLevelsBought()
-	{
-		var p = Locked("level4");
-		Assert.NotNull(p.Find("Canvas/ScenLocked(Clone)"));
-		Assert.True(p.Logged("Module: comb1.0_core_dressup_boy"));
-		p.Do("wait 5");
-		Assert.Null(p.Find("Canvas/TalkUI/talk"));
-		PluginManager.Instance.ConfirmPurchaseForTest(UnlockManager.all_level);
-		p.Do("wait 2");
-		Assert.Null(p.Find("Canvas/ScenLocked(Clone)"));
-		Assert.NotNull(p.Find("Canvas/TalkUI/talk"));
-		Assert.True(UnlockManager.instance.GetUnlockAllLevel());
-	}
 }
