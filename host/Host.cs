@@ -149,7 +149,6 @@ public static class Host
 	public static void Type(GameObject go, string text)
 	{
 		var field = go.GetComponent<InputField>();
-		if (field == null) throw new ArgumentException("no input field at " + go.name);
 		if (field.IsInteractable()) field.text = text;
 		PlayerLoop.Step();
 	}
