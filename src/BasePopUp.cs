@@ -383,10 +383,9 @@ public class BasePopUp : MonoBehaviour
 
         if (www.isDone)
         {
-            if (sr && sr.texture) GameObject.DestroyImmediate(sr.texture, false);
-
             if (string.IsNullOrEmpty(www.error))
             {
+                if (sr && sr.texture) GameObject.DestroyImmediate(sr.texture, false);
                 Texture2D t2d = www.textureNonReadable;
                 t2d.wrapMode = TextureWrapMode.Clamp;
                 sr.texture = t2d;

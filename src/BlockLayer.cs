@@ -8,13 +8,18 @@ using UnityEngine;
 public class BlockLayer : MonoBehaviour {
 
 	/// <summary>
-	/// Static, so the list outlives scenes; a layer destroyed another way stays in the list.
+	/// Static, so the list outlives scenes; a layer destroyed another way leaves it in OnDestroy.
 	/// </summary>
 	static List<BlockLayer> blocks= new List<BlockLayer>();
 
 	void Awake()
 	{
 		blocks.Add (this);
+	}
+
+	void OnDestroy()
+	{
+		blocks.Remove (this);
 	}
 
 	public static void Show(string name="HUGS1005/BlockLayer2")

@@ -305,9 +305,9 @@ public class Level1PageStoryController : BaseView
         WWW www = new WWW(url);
         yield return www;
 
-        // The texture is applied only if the request finished, while the callback still runs
+        // The texture is applied only if the request succeeded, while the callback still runs
         // either way, so callers continue even when loading fails.
-        if (www.isDone)
+        if (string.IsNullOrEmpty(www.error))
         {
             Texture2D tex = www.textureNonReadable;
             // The texture is set on the shared material under the slot name and also pushed to the

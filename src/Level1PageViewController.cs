@@ -113,9 +113,9 @@ public class Level1PageViewController : BaseView
         // tween ends, so a new start waits until then.
         if (!m_bgFadeFlag2)
         {
-            m_bgFadeFlag2 = true;
             if (m_bgFadeFlag1)
             {
+                m_bgFadeFlag2 = true;
                 // Blocks input during the one-second return so brushing cannot restart halfway.
                 BlockLayer.Show("HUGS1005/BlockLayer2");
                 // Kills the zoom-in first so it cannot fight the return tweens on the same

@@ -124,6 +124,9 @@ public class Level2PageUIController : MonoBehaviour {
 
 
     public void ShowFirstBar () {
+        // Stops a HideFirstBar tween still running, whose end would hide the bar again.
+        firstBar.DOKill(false);
+        firstBar.gameObject.SetActive(true);
         AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", 1);
         firstBar.DOAnchorPosX(85, 0.4f).SetEase(Ease.InBack);
     }

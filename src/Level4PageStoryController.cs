@@ -317,9 +317,8 @@ public class Level4PageStoryController : BaseView
     {
         WWW www = new WWW(url);
         yield return www;
-        // Yielding the request already waits for isDone, so this branch runs after every finished
-        // request, including a failed one.
-        if (www.isDone)
+        // Yielding the request already waits for isDone, so only a request with no error applies.
+        if (string.IsNullOrEmpty(www.error))
         {
             Texture2D t2d = www.textureNonReadable;
             mat.SetTexture(meshName, t2d);

@@ -108,6 +108,9 @@ public class Level4PageUIController : MonoBehaviour {
     }
 
     public void ShowFirstBar() {
+        // Stops a HideFirstBar tween still running, whose end would hide the bar again.
+        firstBar.DOKill(false);
+        firstBar.gameObject.SetActive(true);
         AudioManager.Instance.PlaySoundEffect("UI/RopeSwing");
         firstBar.DOAnchorPosX(85, 0.4f).SetEase(Ease.InBack);
     }

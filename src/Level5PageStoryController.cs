@@ -238,7 +238,7 @@ public class Level5PageStoryController : BaseView {
         WWW www = new WWW(url);
         yield return www;
 
-        if (www.isDone)
+        if (string.IsNullOrEmpty(www.error))
         {
             Texture2D tex = www.textureNonReadable;
             mat.SetTexture(meshName, tex);

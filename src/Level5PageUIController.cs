@@ -324,13 +324,19 @@ public class Level5PageUIController : MonoBehaviour {
 
     void GameSuccess()
     {
-        // Stops GameProcess so no new targets spawn after the win.
+        // Stops GameProcess so no new targets spawn after the win, and the targets' timers so
+        // no miss plays after it.
         StopAllCoroutines();
         for (int i = 0; i < 5; i++) 
         {
+            btnTap[i].Find("circle").DOKill();
             Destroy (btnTap[i].gameObject);        
     
         }
+        // The beam's miss timer is killed; the beam and its end still shrink away.
+        ani.DOKill();
+        ani.DOScaleY (0f, 0.2f);
+        dragCollider.DOScale(Vector3.zero, 0.2f);
         Destroy (btnDrag.gameObject);
 
         Level5PageManager.Instance.viewController.win.gameObject.SetActive(true);

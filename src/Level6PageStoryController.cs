@@ -462,7 +462,7 @@ public class Level6PageStoryController : BaseView
 
         WWW www = new WWW(url);
         yield return www;
-        if (www.isDone)
+        if (string.IsNullOrEmpty(www.error))
         {
             Texture2D tex = www.textureNonReadable;    
             mat.SetTexture(meshName, tex);  

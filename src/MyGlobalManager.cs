@@ -125,8 +125,7 @@ public class MyGlobalManager : MonoBehaviour
     public void SendEnterGame()
     {
         // Uses AndroidJavaClass, so the call only reaches the activity on Android.
-        if (Application.platform == RuntimePlatform.Android ||
-            Application.platform == RuntimePlatform.IPhonePlayer)
+        if (Application.platform == RuntimePlatform.Android)
         {
             using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))

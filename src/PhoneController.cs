@@ -31,7 +31,7 @@ public class PhoneController : BasePopUp
         AudioManager.Instance.PlayMusic("Tool/phone ring", 1, true);
         phone1.gameObject.SetActive(false);
         phone2.gameObject.SetActive(true);
-        // Loops forever; OnBtnPhone must kill it before the popup closes.
+        // Both loop forever; OnBtnPhone kills them before the popup closes.
         phone2.transform.DORotate(new Vector3(0, 0, 5), 0.5f).SetLoops(-1, LoopType.Yoyo);
         signal.gameObject.SetActive(true);
         signal.DOScale(Vector3.one * 1.1f, 1f).SetLoops(-1);
@@ -48,6 +48,7 @@ public class PhoneController : BasePopUp
     {
         AudioManager.Instance.StopMusicByPath("Tool/phone ring");
         phone2.transform.DOKill(false);
+        signal.DOKill(false);
         signal.gameObject.SetActive(false);
 
         // Disabled so a second tap cannot stop the music again or start a second close.

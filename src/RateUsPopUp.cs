@@ -35,6 +35,7 @@ public class RateUsPopUp : BasePopUp
         // Blocks further taps once disabled.
         if (!enabled)
             return;
+        enabled = false;
 
         // Marks the rating done before opening the store page, so it is recorded even if that call
         // fails.

@@ -47,17 +47,16 @@ public class ScreenShotPopUP : MonoBehaviour
         float distance;
         if (radio1>= radio2)
         {
-            // Wider screens lose a strip on the left: at 1080x1920, 0.5625 is below the target and
-            // takes the else branch; at 1920x1080, 1.778 gives distance 1920*(1.778-0.679) = about
-            // 2110, wider than the screen.
-            distance = Screen.width * (radio1 - radio2);
+            // Wider screens lose a strip on the left: at 1920x1080, 1.778 gives distance
+            // 1080*(1.778-0.679) = about 1186, leaving 734 columns.
+            distance = Screen.height * (radio1 - radio2);
             m_rect = new Rect(distance,0,Screen.width-distance,Screen.height);
         }
         else
         {
-            // Taller screens lose a bottom strip: 1080x1920 gives 1920*(0.679-0.5625) = about 224
-            // rows.
-            distance = Screen.height * (radio2 - radio1);
+            // Taller screens lose a bottom strip: 1080x1920 gives 1920*(1-0.5625/0.679) = about 330
+            // rows, leaving 1590.
+            distance = Screen.height * (1 - radio1 / radio2);
             m_rect = new Rect(0,distance,Screen.width,Screen.height-distance);
         }
 
@@ -120,8 +119,9 @@ public class ScreenShotPopUP : MonoBehaviour
         {
             if (value)//权限返回成功
             {
-                // m_bytes is only set at the end of Start; a tap before then reaches here with
-                // null.
+                // m_bytes is only set at the end of Start; a tap before then encodes the preview.
+                if (m_bytes == null)
+                    m_bytes = ((Texture2D)pic.texture).EncodeToPNG();
                 PluginManager.Instance.sharePlugin.SaveImage("Dance Love", m_bytes, m_bytes.Length);
             }//权限返回失败
             else if (Application.platform == RuntimePlatform.Android)

@@ -43,18 +43,18 @@ public class ScrollButtonController : MonoBehaviour
             }
             else if (direction == Direction.TopBtn)
             {
-                // TopBtn lowers verticalNormalizedPosition and DownBtn raises it; in ScrollRect 1
-                // is the top, so these scroll the opposite way to their names.
-                if (scrollRect.verticalNormalizedPosition > 0.0f)
+                // TopBtn raises verticalNormalizedPosition and DownBtn lowers it; in ScrollRect 1
+                // is the top.
+                if (scrollRect.verticalNormalizedPosition < 1.0f)
                 {
-                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition - 0.1f, 0.4f);
+                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition + 0.1f, 0.4f);
                 }
             }
             else if (direction == Direction.DownBtn)
             {
-                if (scrollRect.verticalNormalizedPosition < 1.0f)
+                if (scrollRect.verticalNormalizedPosition > 0.0f)
                 {
-                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition + 0.1f, 0.4f);
+                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition - 0.1f, 0.4f);
                 }
             }
         }

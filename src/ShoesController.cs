@@ -351,6 +351,9 @@ public class ShoesController : BasePopUp
 
     public void OnHammerEnd()
     {
+        // Stops the endless swing from OnHammerStart, so the hammer settles and the next start
+        // swings only once.
+        toolhammer.GetComponent<UGUIDrag>().dragTarget.DOKill();
         toolhammer.GetComponent<UGUIDrag>().dragTarget.DORotate(Vector3.zero, 0.2f);
     }
 

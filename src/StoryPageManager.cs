@@ -50,7 +50,7 @@ public class StoryPageManager : GamePageManager
 	void ShowSkip ()
 	{
 		btnSkip.gameObject.SetActive (true);
-		btnSkip.DOKill ();
+		btnSkip.transform.DOKill ();
 		// Clicks stay off until the pop-in finishes, so a tap on a half-scaled button cannot skip.
 		btnSkip.raycastTarget = false;
 		btnSkip.transform.localScale = Vector3.zero;
@@ -64,7 +64,7 @@ public class StoryPageManager : GamePageManager
 
 	void HideSkipAndText ()
 	{
-		btnSkip.DOKill ();
+		btnSkip.transform.DOKill ();
 		btnSkip.transform.localScale = Vector3.zero;
 		btnSkip.gameObject.SetActive (false);
 	}
@@ -106,12 +106,10 @@ public class StoryPageManager : GamePageManager
 
         if (www.isDone)
         {
-            // The old texture is destroyed before the error check, so a failed load leaves the
-            // RawImage with no usable texture.
-            if (sr && sr.texture) GameObject.DestroyImmediate(sr.texture, false);
-
             if (string.IsNullOrEmpty(www.error))
             {
+                // The old texture is destroyed only once a new one has loaded to replace it.
+                if (sr && sr.texture) GameObject.DestroyImmediate(sr.texture, false);
                 Texture2D t2d = www.textureNonReadable;
                 t2d.wrapMode = TextureWrapMode.Clamp;
                 sr.texture = t2d;

@@ -409,6 +409,21 @@ public class FrontTests
 		Assert.Null(p.Find("Canvas/GameTipAlertPop(Clone)"));
 	}
 
+	[Fact]
+	public void BlockLayer_ALayerDestroyedAnotherWayLeavesRemoveTheNewestLiveOne()
+	{
+		var p = new Play("MapPage").Do("wait 3");
+		BlockLayer.Show();
+		GameObject older = p.Find("BlockLayer2(Clone)");
+		older.name = "older";
+		BlockLayer.Show();
+		UnityEngine.Object.Destroy(p.Find("BlockLayer2(Clone)"));
+		p.Do("wait 0.1");
+		BlockLayer.Remove();
+		p.Do("wait 0.1");
+		Assert.True(older == null);
+	}
+
 	// Job 10
 	[Fact]
 	public void ScreenShot_HidesTheUiForTheCaptureShowsItSavesAndCloses()
@@ -423,11 +438,28 @@ public class FrontTests
 		var shot = p.Get<ScreenShotPopUP>("Canvas/ScreenShotPopUp(Clone)");
 		Assert.Equal(Vector3.one, shot.transform.localScale);
 		Assert.NotNull(shot.pic.texture);
+		Assert.Equal(0.6792, (double)shot.pic.texture.width / shot.pic.texture.height, 0.001);
 		p.Do("click Canvas/ScreenShotPopUp(Clone)/container/btnDownload");
 		byte[] png = File.ReadAllBytes(Path.Combine(p.dataPath, "Dance Love.png"));
 		Assert.Equal(0x89, png[0]);
 		p.Do("click Canvas/ScreenShotPopUp(Clone)/container/btnClose", "wait 0.7");
 		Assert.Null(p.Find("Canvas/ScreenShotPopUp(Clone)"));
+
+		// A landscape screen is cropped to the same shape, from the left.
+		Screen.width = 1920;
+		Screen.height = 1080;
+		try
+		{
+			p.Do("click Canvas/Right_Top_Anchor/btnCamera", "wait 0.7");
+			Texture tex = p.Get<ScreenShotPopUP>("Canvas/ScreenShotPopUp(Clone)").pic.texture;
+			Assert.Equal(1080, tex.height);
+			Assert.Equal(0.6792, (double)tex.width / tex.height, 0.001);
+		}
+		finally
+		{
+			Screen.width = 1080;
+			Screen.height = 1920;
+		}
 	}
 
 	// Job 11

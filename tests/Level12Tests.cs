@@ -57,12 +57,15 @@ public class Level12Tests
 		Assert.True(page.STEP_1 && !Shown(p, "Canvas/Middle_Anchor/Hair(Clone)"));
 		Assert.False(page.uiController.firstBar.Find("Tool1").GetComponent<UGUIDrag>().enabled);
 
-		// Makeup: 200 frames of brushing, then letting go.
+		// Makeup: 200 frames of brushing, then letting go; the zoom goes back even after a brush end
+		// with no start before it.
+		page.viewController.OnEndBrush();
 		p.Do(Drag(Bar + "Tool2", Model + "face", 4));
 		Assert.True(page.viewController.brushCompleteRate >= 1);
 		Assert.Equal(page.viewController.brushCompleteRate, page.storyController.slots.Find("yan_p").GetComponent<Slot>().color.a);
 		p.Do("wait 1");
 		Assert.True(page.STEP_2);
+		Assert.Equal(Vector3.one, page.viewController.bg.transform.localScale);
 
 		// Coat, sock and shoes, each showing the next.
 		p.Do(Drag(Bar + "Tool3", Model + "body"), "wait 1");
@@ -134,7 +137,14 @@ public class Level12Tests
 		Assert.True(Shown(p, Shoes + "elastic/half1/edge1"));
 		p.Do(Drag(Shoes + "toollight", Shoes + "elastic", 4), "wait 1",
 			Drag(Shoes + "toolelastic1", Shoes + "shoes/elastic1"), "wait 1", Drag(Shoes + "toolelastic2", Shoes + "shoes/elastic2"), "wait 1",
-			Drag(Shoes + "toolribbon", Shoes + "shoes/ribbon"), "wait 1", Drag(Shoes + "toolhammer", Shoes + "shoes/wrinkle", 4), "wait 1");
+			Drag(Shoes + "toolribbon", Shoes + "shoes/ribbon"), "wait 1");
+		// A hammer let go early stops swinging.
+		p.Do(Drag(Shoes + "toolhammer", Shoes + "shoes/wrinkle", 0.3f), "wait 1");
+		Transform hammer = page.viewController.shoesController.toolhammer.GetComponent<UGUIDrag>().dragTarget;
+		Assert.Equal(0f, hammer.eulerAngles.z);
+		p.Do("wait 0.1");
+		Assert.Equal(0f, hammer.eulerAngles.z);
+		p.Do(Drag(Shoes + "toolhammer", Shoes + "shoes/wrinkle", 4), "wait 1");
 		Assert.Equal(1f, page.viewController.shoesController.wrinkle.color.a, 1);
 		p.Do("click " + Shoes + "btnComplete", "wait 4");
 		Assert.True(Shown(p, Bar + "Tool7") && !Shown(p, Bar + "Tool6"));

@@ -195,7 +195,19 @@ public class Level35Tests
 		Assert.Null(p.Find("Canvas/GuidePopUp(Clone)"));
 		Assert.NotNull(p.Find("Canvas/process"));
 		Assert.Equal("Dance", Level5PageManager.Instance.storyController.boyDance.state);
-		Dance(p, 120, () => UI5.score.text == "100");
+		Dance(p, 120, () => int.Parse(UI5.score.text) >= 95);
+		// The last taps come while a drag target's beam is up: its timer plays no miss after the win.
+		for (int f = 0; f < 600 && UI5.score.text != "100"; f++)
+		{
+			bool beam = UI5.btnDrag.localScale == Vector3.one && UI5.btnDrag.GetComponent<UGUIDrag>().enabled;
+			for (int i = 0; i < 5 && beam; i++)
+			{
+				RectTransform b = UI5.btnTap[i];
+				if (b.localScale == Vector3.one && b.GetComponent<Button>().interactable && b.Find("circle").localScale.x > 0.5f)
+					p.Do("click " + Game + "btnTap" + i);
+			}
+			p.Do("wait 0.05");
+		}
 		Assert.Equal("100", UI5.score.text);
 		p.Do("wait 0.1");
 		Assert.Equal(1f, UI5.process.size, 3);
@@ -206,8 +218,11 @@ public class Level35Tests
 		Assert.True(UI5.btnDrag == null);
 		Assert.All(UI5.btnTap, b => Assert.True(b == null));
 		int errors = p.Count("UI/Error");
-		p.Do("wait 5", "click Canvas/Middle_Anchor/btnNext", "wait 2.5");
+		p.Do("wait 5");
 		Assert.Equal(errors, p.Count("UI/Error"));
+		Assert.Equal("happy", Level5PageManager.Instance.storyController.boyDance.state);
+		Assert.Equal(0f, UI5.ani.localScale.y);
+		p.Do("click Canvas/Middle_Anchor/btnNext", "wait 2.5");
 		Assert.False(Level5PageManager.Instance.viewController.win.gameObject.activeSelf);
 		Assert.NotNull(p.Find("Canvas/TalkUI/talk"));
 		Assert.True(p.Logged("Level5/Alex3"));

@@ -3,7 +3,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Levels 4 and 6: Alex's dress-up and the bar date, both behind the scene lock.</summary>
+/// <summary>Levels 4 and 6: Alex's dress-up and the bar date, both behind the scene lock; and the
+/// tool bar that levels 2 and 4 share.</summary>
 public class Level46Tests
 {
 	const string Skip = "click Canvas/TalkUI/talk/btnSkip", Bar = "Canvas/Left_Anchor/firstBar/", Second = "Canvas/Left_Anchor/secondBar/";
@@ -35,6 +36,42 @@ public class Level46Tests
 	{
 		p.Do("drag " + Bar + tool + " " + Model + target, "wait 3");
 		return Mid + "Lv4pop" + n + "(Clone)/container/";
+	}
+
+	[Theory]
+	[InlineData("level2")]
+	[InlineData("level4")]
+	public void FirstBar_ShowsAgainDuringOrAfterItsHide(string scene)
+	{
+		var p = Locked(scene);
+		RectTransform bar;
+		System.Action show, hide;
+		if (scene == "level2")
+		{
+			Level2PageUIController ui = Level2PageManager.Instance.uiController;
+			bar = ui.firstBar;
+			show = ui.ShowFirstBar;
+			hide = ui.HideFirstBar;
+		}
+		else
+		{
+			bar = L4.uiController.firstBar;
+			show = L4.uiController.ShowFirstBar;
+			hide = L4.uiController.HideFirstBar;
+		}
+		hide();
+		p.Do("wait 0.2");
+		show();
+		p.Do("wait 1");
+		Assert.True(bar.gameObject.activeSelf);
+		Assert.Equal(85f, bar.anchoredPosition.x);
+		hide();
+		p.Do("wait 1");
+		Assert.False(bar.gameObject.activeSelf);
+		show();
+		p.Do("wait 1");
+		Assert.True(bar.gameObject.activeSelf);
+		Assert.Equal(85f, bar.anchoredPosition.x);
 	}
 
 	[Fact]
@@ -204,15 +241,16 @@ public class Level46Tests
 		var p = Locked("level6");
 		ScrollRect list = p.Get<ScrollRect>(Second + "list");
 		Assert.Equal(1f, list.verticalNormalizedPosition);
-		p.Do("click " + Second + "btnDown", "wait 0.5");
-		Assert.Equal(1f, list.verticalNormalizedPosition);
+		// 1 is the top: Top stays there, Down goes a tenth down.
 		p.Do("click " + Second + "btnTop", "wait 0.5");
+		Assert.Equal(1f, list.verticalNormalizedPosition);
+		p.Do("click " + Second + "btnDown", "wait 0.5");
 		Assert.Equal(0.9f, list.verticalNormalizedPosition, 4);
 		Assert.Equal(60f, list.content.anchoredPosition.y, 3);
 		Assert.Contains("list (scroll 0.9)", Host.Tree(p.Find(Second + "list")));
-		for (int i = 0; i < 11; i++) p.Do("click " + Second + "btnTop", "wait 0.5");
+		for (int i = 0; i < 11; i++) p.Do("click " + Second + "btnDown", "wait 0.5");
 		Assert.Equal(0f, list.verticalNormalizedPosition);
-		p.Do("click " + Second + "btnDown", "wait 0.5");
+		p.Do("click " + Second + "btnTop", "wait 0.5");
 		Assert.Equal(0.1f, list.verticalNormalizedPosition, 4);
 	}
 
