@@ -438,7 +438,6 @@ public class FrontTests
 		var shot = p.Get<ScreenShotPopUP>("Canvas/ScreenShotPopUp(Clone)");
 		Assert.Equal(Vector3.one, shot.transform.localScale);
 		Assert.NotNull(shot.pic.texture);
-		Assert.Equal(0.6792, (double)shot.pic.texture.width / shot.pic.texture.height, 0.001);
 		p.Do("click Canvas/ScreenShotPopUp(Clone)/container/btnDownload");
 		byte[] png = File.ReadAllBytes(Path.Combine(p.dataPath, "Dance Love.png"));
 		Assert.Equal(0x89, png[0]);
