@@ -515,7 +515,7 @@ public class BasePopUp : MonoBehaviour
 		t.SetParent(g.transform);
 		t.transform.localScale = Vector3.one;
 		t.transform.localPosition = Vector3.zero;
-		BasePopUp bp = t.GetComponent<BasePopUp>() as BasePopUp;
+		BasePopUp bp = t.GetComponent<BasePopUp>();
 		if(bp)
 		{
 			bp.scaleCenter = scaleCenter;

@@ -119,7 +119,7 @@ public class ConfirmPopUpController : MonoBehaviour
 		// Returns null when the prefab is not found under Resources.
 		RectTransform prefab = Resources.Load<RectTransform> ("HUGS1005/ConfirmPopUp");
 		if (prefab) {
-			RectTransform go = (RectTransform) GameObject.Instantiate (prefab);
+			RectTransform go = GameObject.Instantiate (prefab);
 			go.SetParent (GameObject.Find ("/Canvas").transform);
 			go.localScale = Vector3.one;
 			go.localPosition = Vector3.zero;

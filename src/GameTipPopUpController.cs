@@ -66,7 +66,7 @@ public class GameTipPopUpController : MonoBehaviour
 		// Returns null when the prefab is missing. The parent is found by tag, not by path.
 		RectTransform prefab = Resources.Load<RectTransform> ("GameTipAlertPop");
 		if (prefab) {
-			RectTransform go = (RectTransform) GameObject.Instantiate (prefab);
+			RectTransform go = GameObject.Instantiate (prefab);
 			go.SetParent (GameObject.FindGameObjectWithTag ("Canvas").transform);
 			go.localScale = Vector3.one;
 			go.localPosition = Vector3.zero;

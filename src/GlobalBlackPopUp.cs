@@ -22,7 +22,7 @@ public class GlobalBlackPopUp : MonoBehaviour {
 	public static void Show(bool isFade=false,Action callBack=null){
 		// Nothing happens, and the callback is not called, when an overlay already exists.
 		if (_Instance == null) {
-			GlobalBlackPopUp go = (GlobalBlackPopUp)Instantiate (Resources.Load<GlobalBlackPopUp>("HUGS1005/Black"));
+			Instantiate (Resources.Load<GlobalBlackPopUp>("HUGS1005/Black"));
 			if (isFade) {
                 // _Instance is used right after Instantiate because the prefab's Awake sets it
                 // during instantiation.
@@ -60,7 +60,7 @@ public class GlobalBlackPopUp : MonoBehaviour {
 
 	public static void ShowLoading(Action callBack=null){
 		if (_Instance == null) {
-			GlobalBlackPopUp go = (GlobalBlackPopUp)Instantiate (Resources.Load<GlobalBlackPopUp>("HUGS1005/Black"));
+			GlobalBlackPopUp go = Instantiate (Resources.Load<GlobalBlackPopUp>("HUGS1005/Black"));
 			_Instance.img.color = Color.white;
 			_Instance.img.sprite = _Instance.loadingSprite;
 			go.img.DOFade(1.1f, 1f).OnComplete(()=>{

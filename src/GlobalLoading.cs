@@ -79,7 +79,7 @@ public class GlobalLoading : MonoBehaviour
 		// While a transition is running, the existing one is returned and its scene and ad
 		// settings are left unchanged.
 		if (Instance == null) {
-			GlobalLoading go = (GlobalLoading)Instantiate (Resources.Load<GlobalLoading> ("HUGS1005/GlobalLoading"));
+			GlobalLoading go = Instantiate (Resources.Load<GlobalLoading> ("HUGS1005/GlobalLoading"));
 			go.nextScene = nextScene;
 			go.isShowAd = showAds;
 			return go;

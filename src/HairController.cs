@@ -150,8 +150,8 @@ public class HairController : BasePopUp
         if (www.isDone)
         {
             Texture2D t = www.textureNonReadable;
-            sr.sprite = Sprite.Create(t, new Rect(0f, 0f, (float)t.width, (float)t.height), Vector2.one * 0.5f, 100f, 0u, SpriteMeshType.FullRect);
-            sr.GetComponent<RectTransform>().sizeDelta = new Vector2((float)t.width, (float)t.height);
+            sr.sprite = Sprite.Create(t, new Rect(0f, 0f, t.width, t.height), Vector2.one * 0.5f, 100f, 0u, SpriteMeshType.FullRect);
+            sr.GetComponent<RectTransform>().sizeDelta = new Vector2(t.width, t.height);
         }
         if (callBack != null)
         {

@@ -306,7 +306,7 @@ public class IapPopUp : BasePopUp
 		// Reopens the pop-up through BasePopUp.Show once this one has closed.
 		onCloseEvent.AddListener (() => {
 			Destroy (this.gameObject);
-			IapPopUp go = BasePopUp.Show<IapPopUp> ("IapPopUp");
+			BasePopUp.Show<IapPopUp> ("IapPopUp");
 		});
 		Close ();
 	}

@@ -77,7 +77,7 @@ public class LaunchPageManager : MonoBehaviour
         yield return new WaitForSeconds(0.12f);
         // The stored int is used directly as the volume: 1 gives full volume, 0 mutes. Missing key
         // defaults to 1.
-        AudioListener.volume = (float)PlayerPrefs.GetInt("audio", 1);
+        AudioListener.volume = PlayerPrefs.GetInt("audio", 1);
         AudioManager.Instance.bgMusicVolume = this.bgVolume;
         AudioManager.Instance.searchPath = "HUGS1005/";
         if (!UnlockManager.instance.GetUnlockAllContent())

@@ -126,10 +126,10 @@ public class Level3PageUIController : MonoBehaviour
         int xpos = Random.Range(-250, 250);
         GameObject go = null;
         if(xpos%2 == 0) {
-            go = Instantiate(note1) as GameObject;
+            go = Instantiate(note1);
             noteIndex = 1;
         } else {
-            go = Instantiate(note2) as GameObject;
+            go = Instantiate(note2);
             noteIndex = 2;
         }
         var note = go.GetComponent<Transform>();

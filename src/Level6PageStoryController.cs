@@ -165,7 +165,7 @@ public class Level6PageStoryController : BaseView
             // Scene change from the phone rooms to the bar: fade the block in, rearrange behind it
             // while the screen is covered, then fade out.
             AudioManager.Instance.StopMusicByPath("Level6/Chloe3");
-            (block as Graphic).DOFade(1, 1f);
+            block.DOFade(1, 1f);
             // Waits 0.2 seconds longer than the 1 second fade so the screen is fully covered
             // before the layout changes.
             yield return new WaitForSeconds(1.2f);
@@ -190,7 +190,7 @@ public class Level6PageStoryController : BaseView
             arrow2.DORotate(new Vector3(0,180,0),0,RotateMode.Fast);
             arrow2.localPosition = new Vector3(-80,-86,0);
             
-            (block as Graphic).DOFade(0, 1f);
+            block.DOFade(0, 1f);
             yield return new WaitForSeconds(1f);
             block.gameObject.SetActive(false);
             block.gameObject.SetActive(false);

@@ -114,11 +114,7 @@ public class Lv4pop1Controller : BasePopUp {
     /// and texture first.
     /// </summary>
     IEnumerator LoadTexture(string url, Image sr, System.Action callBack=null) {
-        var stringBuilder = new System.Text.StringBuilder();
-        stringBuilder.Append(ResManager.streamingAssetPath);
-        stringBuilder.Append("HUGS1005/");
-        stringBuilder.Append(url);
-        WWW resourcesRef = new WWW(stringBuilder.ToString());
+        WWW resourcesRef = new WWW(ResManager.streamingAssetPath + "HUGS1005/" + url);
         yield return resourcesRef;
         if (resourcesRef.isDone) {
             // Only unpacked sprites with a texture are destroyed; atlas sprites share their
@@ -158,7 +154,7 @@ public class Lv4pop1Controller : BasePopUp {
 
     public static Lv4pop1Controller Show(string name, Transform scaleCenter = null) {
 
-        Transform go = Instantiate(Resources.Load<Transform>("HUGS1005/" + name)) as Transform;
+        Transform go = Instantiate(Resources.Load<Transform>("HUGS1005/" + name));
         GameObject obj = GameObject.FindGameObjectWithTag("Canvas");
         // Assumes an object tagged Canvas with a Middle_Anchor child; otherwise this throws.
         go.SetParent(obj.transform.Find("Middle_Anchor"));

@@ -41,7 +41,7 @@ public class ScreenShotPopUP : MonoBehaviour
 
         // ReadPixels needs the frame fully rendered with the UI hidden.
         yield return new WaitForEndOfFrame();
-        float radio1 =(float)Screen.width / (float)Screen.height;
+        float radio1 =(float)Screen.width / Screen.height;
         // Crop target aspect: width over height.
         float radio2 = 0.6792453f;
         float distance;

@@ -113,7 +113,7 @@ public class ShoesController : BasePopUp
             AudioManager.Instance.PlaySoundEffect("UI/shiny");
             // Removing before adding keeps a single subscription even if this branch runs again.
             tool.drager.OnTweenOverAction -= OnPenBack;
-            tool.drager.OnTweenOverAction += OnPenBack; ;
+            tool.drager.OnTweenOverAction += OnPenBack;
         }
     }
 
