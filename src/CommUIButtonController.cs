@@ -41,12 +41,12 @@ public class CommUIButtonController : MonoBehaviour
 	{
 		//截图声字播放
 		AudioManager.Instance.PlaySoundEffect("UI/button_camera", 1, 0, true);
-		GameObject screenShotPopUpPrefab=Instantiate(Resources.Load<GameObject>("HUGS1005/ScreenShotPopUp"));
+		GameObject screenShotPopUp=Instantiate(Resources.Load<GameObject>("HUGS1005/ScreenShotPopUp"));
 		// The screenshot popup is placed under the given transform, not the tagged Canvas used by
 		// BasePopUp.Show.
-		screenShotPopUpPrefab.transform.SetParent(trans);
-		screenShotPopUpPrefab.transform.localPosition=Vector3.zero;
-		screenShotPopUpPrefab.transform.localScale=Vector3.one;
+		screenShotPopUp.transform.SetParent(trans);
+		screenShotPopUp.transform.localPosition=Vector3.zero;
+		screenShotPopUp.transform.localScale=Vector3.one;
 	}
 
 }

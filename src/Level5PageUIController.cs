@@ -314,9 +314,9 @@ public class Level5PageUIController : MonoBehaviour {
         // and atan2 in degrees becomes the Z rotation.
         float y = dragCollider.position.y - btnDrag.position.y;
         float x = dragCollider.position.x - btnDrag.position.x;
-        var tan = System.Math.Sqrt(y * y + x * x);
-        var totaltan = tan / 4f;
-        ani.SetLocalScaleX((float)totaltan);
+        var length = System.Math.Sqrt(y * y + x * x);
+        var scaleX = length / 4f;
+        ani.SetLocalScaleX((float)scaleX);
 
         var angle = System.Math.Atan2(y, x) * 180 / System.Math.PI;
         ani.rotation = Quaternion.Euler(new Vector3(0f, 0f, (float)angle));

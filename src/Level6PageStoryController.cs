@@ -466,8 +466,8 @@ public class Level6PageStoryController : BaseView
         {
             Texture2D tex = www.textureNonReadable;    
             mat.SetTexture(meshName, tex);  
-            Armature armTempEye = girl.transform.GetComponent<Armature>();
-            armTempEye.ChangeSpriteFrame(meshName, tex, mat, true);
+            Armature armature = girl.transform.GetComponent<Armature>();
+            armature.ChangeSpriteFrame(meshName, tex, mat, true);
         }
         if (null != callBack)
             callBack();

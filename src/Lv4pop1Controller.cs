@@ -114,9 +114,9 @@ public class Lv4pop1Controller : BasePopUp {
     /// and texture first.
     /// </summary>
     IEnumerator LoadTexture(string url, Image sr, System.Action callBack=null) {
-        WWW resourcesRef = new WWW(ResManager.streamingAssetPath + "HUGS1005/" + url);
-        yield return resourcesRef;
-        if (resourcesRef.isDone) {
+        WWW www = new WWW(ResManager.streamingAssetPath + "HUGS1005/" + url);
+        yield return www;
+        if (www.isDone) {
             // Only unpacked sprites with a texture are destroyed; atlas sprites share their
             // texture with others.
             if (sr.sprite && !sr.sprite.packed && sr.sprite.texture) {
@@ -124,12 +124,12 @@ public class Lv4pop1Controller : BasePopUp {
                 UnityEngine.Object.DestroyImmediate(sr.sprite, false);
             }
 
-            var texture = resourcesRef.textureNonReadable;
+            var texture = www.textureNonReadable;
             sr.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.one * 0.5f, 100);
             sr.enabled = true;
         }
         if (callBack != null) callBack();
-        resourcesRef.Dispose();
+        www.Dispose();
     }
 
     /// <summary>

@@ -49,11 +49,11 @@ public class ScenLockedController : MonoBehaviour
     private void ShowVideoAlert()
     {
         string path = "HUGS1005/MiniIapPopup";
-        Transform prefab = Instantiate(Resources.Load<Transform>(path));
-        prefab.SetParent(transform.parent);
-        prefab.localScale = Vector3.one;
-        prefab.localPosition = Vector3.zero;
-        IapPopUp iap = prefab.GetComponent<IapPopUp>();
+        Transform popup = Instantiate(Resources.Load<Transform>(path));
+        popup.SetParent(transform.parent);
+        popup.localScale = Vector3.one;
+        popup.localPosition = Vector3.zero;
+        IapPopUp iap = popup.GetComponent<IapPopUp>();
         //解锁弹框样式 小图
         iap.shopType = IapPopUp.IapShopType.Full_Level;
         iap.SetVideoUnlockCallback(unlockId, OnUnlock);

@@ -41,22 +41,22 @@ public class ScreenShotPopUP : MonoBehaviour
 
         // ReadPixels needs the frame fully rendered with the UI hidden.
         yield return new WaitForEndOfFrame();
-        float radio1 =(float)Screen.width / Screen.height;
+        float screenRatio =(float)Screen.width / Screen.height;
         // Crop target aspect: width over height.
-        float radio2 = 0.6792453f;
+        float targetRatio = 0.6792453f;
         float distance;
-        if (radio1>= radio2)
+        if (screenRatio>= targetRatio)
         {
             // Wider screens lose a strip on the left: at 1920x1080, 1.778 gives distance
             // 1080*(1.778-0.679) = about 1186, leaving 734 columns.
-            distance = Screen.height * (radio1 - radio2);
+            distance = Screen.height * (screenRatio - targetRatio);
             m_rect = new Rect(distance,0,Screen.width-distance,Screen.height);
         }
         else
         {
             // Taller screens lose a bottom strip: 1080x1920 gives 1920*(1-0.5625/0.679) = about 330
             // rows, leaving 1590.
-            distance = Screen.height * (1 - radio1 / radio2);
+            distance = Screen.height * (1 - screenRatio / targetRatio);
             m_rect = new Rect(0,distance,Screen.width,Screen.height-distance);
         }
 
