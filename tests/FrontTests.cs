@@ -13,7 +13,6 @@ public class FrontTests
 
 	static MapUIController Map { get { return MapPageManager.Instance.uiController; } }
 
-	// Job 1
 	[Fact]
 	public void Launch_PicksIdsReadsStateSetsVolumeThenFadesIntoHome()
 	{
@@ -40,7 +39,6 @@ public class FrontTests
 		Assert.True(p.Logged("Home/home"));
 	}
 
-	// Job 2
 	[Fact]
 	public void Home_PlayIsEnabledAfterTheIntroAndGoesThroughLoadingToStory()
 	{
@@ -90,7 +88,6 @@ public class FrontTests
 		Assert.True(p.Logged("Application quit"));
 	}
 
-	// Job 3
 	[Fact]
 	public void Story_TypesTheJudgesLineThenLeavesForTheMapByItself()
 	{
@@ -121,7 +118,6 @@ public class FrontTests
 		Assert.Equal("MapPage", p.Scene);
 	}
 
-	// Job 4
 	[Fact]
 	public void Loading3_FadesInLoadsTheTargetFadesOutAndGoes()
 	{
@@ -168,7 +164,6 @@ public class FrontTests
 		Assert.True(l == null);
 	}
 
-	// Job 5
 	[Fact]
 	public void Map_OpensLevelsUpToTheSavedOneAndHighlightsTheCurrent()
 	{
@@ -277,7 +272,6 @@ public class FrontTests
 		Assert.Equal("HomePage", p.Scene);
 	}
 
-	// Job 6
 	[Fact]
 	public void Store_UnpaidPurchaseOrRestoreUnlocksNothing()
 	{
@@ -337,7 +331,6 @@ public class FrontTests
 		Assert.NotNull(p.Find("Canvas/MiniIapPopup(Clone)"));
 	}
 
-	// Job 7
 	[Fact]
 	public void SceneLock_HoldsTheStoryUntilAllLevelsAreBought()
 	{
@@ -362,7 +355,6 @@ public class FrontTests
 		Assert.Equal("MapPage", p.Scene);
 	}
 
-	// Job 8
 	[Fact]
 	public void RateUs_SecondPanelThenRatingSavesOpensTheStoreAndCloses()
 	{
@@ -387,7 +379,6 @@ public class FrontTests
 		Assert.False(UnlockManager.instance.GetRateused());
 	}
 
-	// Job 9
 	[Fact]
 	public void ConfirmAndTipAnswerOnceAndGo()
 	{
@@ -424,7 +415,6 @@ public class FrontTests
 		Assert.True(older == null);
 	}
 
-	// Job 10
 	[Fact]
 	public void ScreenShot_HidesTheUiForTheCaptureShowsItSavesAndCloses()
 	{
@@ -461,7 +451,6 @@ public class FrontTests
 		}
 	}
 
-	// Job 11
 	[Fact]
 	public void CheckList_TicksEachFinishedStep()
 	{
@@ -476,7 +465,6 @@ public class FrontTests
 		Assert.Null(p.Find("Canvas/CheckList(Clone)"));
 	}
 
-	// Job 12
 	[Fact]
 	public void Present_ABoxDrawsOneRewardSavesItAndGoesToTheMap()
 	{
@@ -493,7 +481,6 @@ public class FrontTests
 		Assert.Equal("MapPage", UnlockManager.loadingScenes);
 	}
 
-	// Job 13
 	[Fact]
 	public void ChangeName_SavesBothNamesAndShowsTheButtonAgain()
 	{
@@ -510,7 +497,6 @@ public class FrontTests
 		Assert.Null(p.Find("Canvas/ChangeName(Clone)"));
 	}
 
-	// Job 14
 	[Fact]
 	public void GlobalManager_OneAcrossScenes_ResumeRemovesTheCoverWithNoAd()
 	{
@@ -528,7 +514,6 @@ public class FrontTests
 		Assert.Null(p.Find("Black(Clone)"));
 	}
 
-	// Job 15
 	[Theory]
 	[InlineData("RestartPopUp", "btnRestart", "lv5restart")]
 	public void GuideAndRestartPopUps_OpenAndClose(string name, string button, string picture)
@@ -540,7 +525,6 @@ public class FrontTests
 		Assert.Null(p.Find("Canvas/" + name + "(Clone)"));
 	}
 
-	// Job 16
 	[Fact]
 	public void ProgressBar_ClampsSlidesAndKeepsTheFillWidthInBounds()
 	{

@@ -35,7 +35,6 @@ public class Level12Tests
 		return p.Do(Tap, "wait 3");
 	}
 
-	// Job 1
 	[Fact]
 	public void Level1_StoryHairMakeupClothesBag_ThenNextLeavesForTheMap()
 	{
@@ -99,7 +98,6 @@ public class Level12Tests
 		Assert.False(p.Logged("Exception") || p.Logged("Error"), string.Join("\n", p.log));
 	}
 
-	// Job 2
 	/// <summary>Level 2 bought and played up to the shoes (Tool7) being shown.</summary>
 	static Play Level2UpToShoes()
 	{
@@ -166,7 +164,6 @@ public class Level12Tests
 		Assert.False(p.Logged("Exception") || p.Logged("Error"), string.Join("\n", p.log));
 	}
 
-	// Job 3
 	[Fact]
 	public void StepDoneAgain_PlaysItsRewardOnce()
 	{

@@ -79,7 +79,6 @@ public class Level35Tests
 		}
 	}
 
-	// Job 1
 	[Fact]
 	public void Level3_CatchingNotesTo100WinsAndReturnsToTheMap()
 	{
@@ -183,7 +182,6 @@ public class Level35Tests
 		Assert.Equal(2, UI3.noteLayer.childCount);
 	}
 
-	// Job 2
 	[Fact]
 	public void Level5_DancingTo100WinsClearsTheTargetsAndReturnsToTheMap()
 	{
